@@ -1,0 +1,13 @@
+using UnityEngine;
+using Spine.Unity;
+
+public class FBBattleSwipeButton : MonoBehaviour {
+	private void OnMouseDown()
+	{
+		// Ignored while settings is open, while a swipe is running or when already on the
+		// friend-battle screen.
+		if (!ObjectManager.Instance.settingMenu.activeInHierarchy && !tempcheck.Instance.isProcessing && tempcheck.Instance.currentScreen != tempcheck.UScreen.FBBattleScreen) {
+			tempcheck.Instance.SwipeHandler (tempcheck.UScreen.FBBattleScreen);
+		}
+	}
+}
