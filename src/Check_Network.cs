@@ -22,6 +22,8 @@ public class Check_Network : MonoBehaviour
 
     public GameObject objectHolder;
 
+    public string checkAddress = "http://google.com";
+
     /// <summary>
     /// Only the first instance survives scene loads. Sleep timeout is set even on duplicates.
     /// </summary>
@@ -72,7 +74,7 @@ public class Check_Network : MonoBehaviour
     IEnumerator checkInternetConnection()
     {
 
-        WWW www = new WWW("http://google.com");
+        WWW www = new WWW(checkAddress);
         yield return www;
         if (www.error != null)
         {

@@ -110,6 +110,7 @@ public class FacebookManager : MonoBehaviour
             if (FB.IsInitialized)
             {
                 Debug.Log("facebook sdk Initialized Logging In ");
+                FB.GetAppLink(DeepLinkCallback);
 
                 FacebookLogin();
             }
@@ -381,6 +382,8 @@ public class FacebookManager : MonoBehaviour
         else if(!string.IsNullOrEmpty(result.RawResult))
         {
             Debug.Log("App Request Successful :" + result.RawResult);
+            // The request carries the sender's user id as the room to meet in.
+            NetworkManager.Instance.JoinThisRoom(AccessToken.CurrentAccessToken.UserId);
         }
     }
 
@@ -466,6 +469,7 @@ public class FacebookManager : MonoBehaviour
 					joinByFacbook = true;
 
 					roomID = resultDictionary["data"].ToString();
+					StartCoroutine(JoinRoomByFacebook());
 				}
 
                 Debug.Log("data: " + resultDictionary["data"]);
@@ -491,6 +495,17 @@ public class FacebookManager : MonoBehaviour
             }
 
         }
+    }
+
+    // The room named by an app request is joined once the player is in the lobby on the menu.
+    IEnumerator JoinRoomByFacebook()
+    {
+        while (!PhotonNetwork.insideLobby || SceneManager.GetActiveScene().name != "MainScreen")
+        {
+            yield return null;
+        }
+        joinByFacbook = false;
+        NetworkManager.Instance.JoinThisRoom(roomID);
     }
 
     public void DeleteRequest(string id)

@@ -305,6 +305,11 @@ public class NetworkManager : PunBehaviour
     public override void OnJoinedRoom()
     {
         Debug.Log("Room joined successfully : UID = " + localPlayerUID + "  roomID:");
+        // Read by the other player if this one leaves the match.
+        ExitGames.Client.Photon.Hashtable playerProps = new ExitGames.Client.Photon.Hashtable();
+        playerProps["UniqueId"] = GPGDemo.Instance.Unique_Id;
+        playerProps["Coins"] = GPGDemo.Instance.coinsValue;
+        PhotonNetwork.player.SetCustomProperties(playerProps);
         PhotonNetwork.playerName = localPlayerUID;
         ObjectManager.Instance.LoadingBar.transform.GetChild(0).GetComponent<Image>().fillAmount = 0.9f;
         ObjectManager.Instance.LoadingBar.transform.GetChild(1).GetComponent<Text>().text = "90%";

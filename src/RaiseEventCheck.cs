@@ -139,7 +139,7 @@ public class RaiseEventCheck : MonoBehaviour
     public void CardSelectionHandler(CardType type, CardValue value, Transform cur_Pos)
     {
 
-        if (type == CardType.normal)
+        if (type == CardType.Normal)
         {
 
 

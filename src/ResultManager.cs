@@ -227,7 +227,7 @@ public class ResultManager : MonoBehaviour
     public IEnumerator GameEndingAnimations(CardValue cardVal,CardOwner cardOwner)
     {
 
-        if (cardOwner == CardOwner.PLAYER)
+        if (cardOwner == CardOwner.local)
         {
             // The card value is cast to int and used as an index into the win-card arrays. Those
             // arrays need one entry per value, in the same order as the enum.
@@ -285,7 +285,7 @@ public class ResultManager : MonoBehaviour
 
         GameObject Anim = null;
 
-        if (cardOwner == CardOwner.PLAYER)
+        if (cardOwner == CardOwner.local)
         {
             // A win adds 100 coins and one trophy. Both are saved locally and sent remotely, and
             // the trophy count is posted as the leaderboard score.

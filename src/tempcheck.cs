@@ -3,7 +3,7 @@ using System.Collections;
 using DG.Tweening;
 using Spine.Unity;
 
-public class SwipeManager : MonoBehaviour {
+public class tempcheck : MonoBehaviour {
 
 	public enum UScreen{
 		ShopScreen , BattleScreen , FBBattleScreen
@@ -12,11 +12,13 @@ public class SwipeManager : MonoBehaviour {
 	/// <summary>
 	/// Set in Awake, so the last instance to wake is the one others reach.
 	/// </summary>
-	public static SwipeManager Instance;
+	public static tempcheck Instance;
 
 
 	public float AnimTime;
 	public GameObject temp;
+	public SkeletonAnimation swipeAnimation;
+	public RectTransform[] panelAnchorPos;
 	public bool isProcessing;
 	public UScreen desiredScreen;
 
@@ -27,11 +29,12 @@ public class SwipeManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reads desiredScreen, so callers must set it first. isProcessing is set even when
-	/// desiredScreen equals currentScreen; then no coroutine runs and the flag stays true.
+	/// isProcessing is set even when the screen asked for equals currentScreen; then no coroutine
+	/// runs and the flag stays true.
 	/// </summary>
-	public void SwipeHandler()
+	public void SwipeHandler(UScreen screen)
 	{
+		desiredScreen = screen;
 		// Each transition clears the flag through ChangePos once it has finished.
 		isProcessing = true;
 		// The inner checks are separate ifs, but currentScreen changes only after a yield, so at
