@@ -80,7 +80,6 @@ public class Player
         Scenes.settings = s;
         Host.BuildScene = Scenes.Build;
         SceneManager.LoadScene(s.scene);
-        Frame();
     }
 
     public void Frame()

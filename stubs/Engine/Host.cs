@@ -40,6 +40,7 @@ namespace EngineStandIn
         public static void Post(Action action) => mainThread.Enqueue(action);
 
         public static IEnumerable<GameObject> Roots() => objects.Where(o => !o.destroyed && o.transform.parent == null).ToList();
+        public static IEnumerable<T> Components<T>() where T : Behaviour => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).Where(c => c.enabled).ToList();
         public static IEnumerable<T> FindAll<T>() => behaviours.Where(b => !b.destroyed && b.isActiveAndEnabled).OfType<T>().ToList();
 
         /// <summary>Creates a template: its objects are outside the scene and get no lifecycle calls.</summary>

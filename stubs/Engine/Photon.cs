@@ -160,7 +160,7 @@ public static class PhotonNetwork
     static StreamWriter writer;
     static int generation;
 
-    static PhotonNetwork() { Host.Resetting += () => Close(false); }
+    static PhotonNetwork() { Host.Resetting += () => { Close(false); AuthValues = null; Friends = null; OnEventCall = null; }; }
 
     public static string playerName
     {

@@ -183,7 +183,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public static Camera main => Host.FindAll<Camera>().OrderBy(c => c.tag == "MainCamera" ? 0 : 1).FirstOrDefault();
+        public static Camera main => Host.Components<Camera>().OrderBy(c => c.tag == "MainCamera" ? 0 : 1).FirstOrDefault();
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {

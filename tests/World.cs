@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json.Nodes;
+using System.Threading;
+using EngineStandIn;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>One player's game, built through the example's own setup, with time stepped, not slept.</summary>
+public sealed class World : IDisposable
+{
+    static StandInServer server;
+    public static int HttpPort, RelayPort;
+    public readonly Player P;
+    public readonly Settings S;
+
+    static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    public static void StartServer()
+    {
+        if (server != null) return;
+        HttpPort = FreePort();
+        RelayPort = FreePort();
+        server = new StandInServer(HttpPort, RelayPort, AppContext.BaseDirectory);
+    }
+
+    public World(string scene = "LogoScreen", string fbUser = "", string applink = "", string device = null, bool server = true)
+    {
+        StartServer();
+        S = new Settings
+        {
+            device = device ?? "test-" + Guid.NewGuid().ToString("N").Substring(0, 8), fbUser = fbUser, applink = applink, prefsDir = null, scene = scene,
+            server = "http://127.0.0.1:" + (server ? HttpPort : FreePort()) + "/", relay = "127.0.0.1:" + (server ? RelayPort : FreePort()),
+        };
+        P = new Player(S, false);
+    }
+
+    public World ToMainScreen()
+    {
+        Assert.True(P.WaitFor(() => Host.ActiveScene == "MainScreen" && ObjectManager.Instance != null && ObjectManager.Instance.loadingObj != null, 40));
+        P.Wait(0.5f);
+        return this;
+    }
+
+    public GameObject Find(string path) => P.Find(path) ?? throw new Xunit.Sdk.XunitException("no object " + path);
+    public void Click(string path) => P.Click(Find(path));
+    public string Text(string path) => Find(path).GetComponentInChildren<UnityEngine.UI.Text>(true).text;
+    public bool Active(string path) => Find(path).activeInHierarchy;
+    public void Wait(float seconds) => P.Wait(seconds);
+    public void Until(Func<bool> condition, float seconds = 20) => Assert.True(P.WaitFor(condition, seconds), "timed out");
+
+    public void Dispose()
+    {
+        Host.Reset();
+        PlayerPrefs.Open(null);
+    }
+}
+
+/// <summary>The other player, as a second connection to the relay that sends what the game's code sends.</summary>
+public sealed class Peer : IDisposable
+{
+    readonly TcpClient socket = new TcpClient();
+    readonly StreamWriter writer;
+    readonly List<JsonObject> inbox = new List<JsonObject>();
+
+    public Peer(string name = "peer", string userId = null)
+    {
+        socket.Connect("127.0.0.1", World.RelayPort);
+        writer = new StreamWriter(socket.GetStream()) { AutoFlush = true };
+        var reader = new StreamReader(socket.GetStream());
+        new Thread(() =>
+        {
+            try
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                    lock (inbox) inbox.Add(JsonNode.Parse(line).AsObject());
+            }
+            catch (Exception) { }
+        }) { IsBackground = true }.Start();
+        Send("hello", new JsonObject { ["name"] = name, ["userId"] = userId });
+    }
+
+    public void Send(string op, JsonObject m = null)
+    {
+        m = m ?? new JsonObject();
+        m["op"] = op;
+        writer.WriteLine(m.ToJsonString());
+    }
+
+    public void Raise(int code, string content) => Send("raise", new JsonObject { ["code"] = code, ["content"] = content });
+
+    public JsonObject Got(string ev, Func<JsonObject, bool> match = null)
+    {
+        lock (inbox) return inbox.FirstOrDefault(m => (string)m["ev"] == ev && (match == null || match(m)));
+    }
+
+    public List<JsonObject> All(string ev)
+    {
+        lock (inbox) return inbox.Where(m => (string)m["ev"] == ev).ToList();
+    }
+
+    public void Dispose() => socket.Close();
+}
