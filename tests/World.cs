@@ -38,13 +38,13 @@ public sealed class World : IDisposable
         server = new StandInServer(HttpPort, RelayPort, AppContext.BaseDirectory);
     }
 
-    public World(string scene = "LogoScreen", string fbUser = "", string applink = "", string device = null, bool server = true)
+    public World(string scene = "LogoScreen", string fbUser = "", string applink = "", string device = null, bool server = true, int width = 480)
     {
         StartServer();
         S = new Settings
         {
             device = device ?? "test-" + Guid.NewGuid().ToString("N").Substring(0, 8), fbUser = fbUser, applink = applink, prefsDir = null, scene = scene,
-            server = "http://127.0.0.1:" + (server ? HttpPort : FreePort()) + "/", relay = "127.0.0.1:" + (server ? RelayPort : FreePort()),
+            server = "http://127.0.0.1:" + (server ? HttpPort : FreePort()) + "/", relay = "127.0.0.1:" + (server ? RelayPort : FreePort()), width = width,
         };
         P = new Player(S, false);
     }
@@ -62,6 +62,17 @@ public sealed class World : IDisposable
     public bool Active(string path) => Find(path).activeInHierarchy;
     public void Wait(float seconds) => P.Wait(seconds);
     public void Until(Func<bool> condition, float seconds = 20) => Assert.True(P.WaitFor(condition, seconds), "timed out");
+
+    /// <summary>What the game prints while the action runs.</summary>
+    public static string Printed(Action action)
+    {
+        TextWriter was = Console.Out;
+        var sw = new StringWriter();
+        Console.SetOut(sw);
+        try { action(); }
+        finally { Console.SetOut(was); }
+        return sw.ToString();
+    }
 
     public void Dispose()
     {
@@ -112,6 +123,17 @@ public sealed class Peer : IDisposable
     public List<JsonObject> All(string ev)
     {
         lock (inbox) return inbox.Where(m => (string)m["ev"] == ev).ToList();
+    }
+
+    /// <summary>What the game prints while the action runs.</summary>
+    public static string Printed(Action action)
+    {
+        TextWriter was = Console.Out;
+        var sw = new StringWriter();
+        Console.SetOut(sw);
+        try { action(); }
+        finally { Console.SetOut(was); }
+        return sw.ToString();
     }
 
     public void Dispose() => socket.Close();
