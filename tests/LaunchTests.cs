@@ -30,7 +30,7 @@ public class LaunchTests
         Assert.Equal("mainScreenMusic", AudioManager.Instance.audioSourceMusic.clip.name);
         Assert.True(AudioManager.Instance.audioSourceMusic.isPlaying);
         Assert.True(AudioManager.Instance.audioSourceMusic.mute);
-        Assert.True(PhotonNetwork.insideLobby);
+        w.Until(() => PhotonNetwork.insideLobby);
         Assert.Empty(Host.Exceptions);
     }
 }

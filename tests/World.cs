@@ -47,6 +47,7 @@ public sealed class World : IDisposable
             server = "http://127.0.0.1:" + (server ? HttpPort : FreePort()) + "/", relay = "127.0.0.1:" + (server ? RelayPort : FreePort()), width = width,
         };
         P = new Player(S, false);
+        Host.SynchronousIO = true;
     }
 
     public World ToMainScreen()

@@ -116,6 +116,7 @@ namespace Facebook.Unity
         {
             var request = new HttpRequestMessage(method, GraphUrl + path);
             if (form != null) request.Content = new FormUrlEncodedContent(form);
+            Host.BeginIO();
             Task.Run(async () =>
             {
                 var r = new Result();
@@ -142,6 +143,7 @@ namespace Facebook.Unity
                 }
                 catch (Exception e) { r.Error = e.InnerException?.Message ?? e.Message; }
                 Host.Post(() => done(r));
+                Host.EndIO();
             });
         }
 

@@ -7,6 +7,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 
 namespace EngineStandIn
@@ -35,6 +36,12 @@ namespace EngineStandIn
         public static bool QuitRequested;
         public static int FrameCount;
         public static readonly List<Exception> Exceptions = new List<Exception>();
+        /// <summary>For tests: each frame first waits for the answers to the requests already sent.</summary>
+        public static bool SynchronousIO;
+        static int pendingIO;
+
+        public static void BeginIO() => Interlocked.Increment(ref pendingIO);
+        public static void EndIO(int count = 1) => Interlocked.Add(ref pendingIO, -count);
 
         /// <summary>Queues work from another thread to run at the start of the next frame.</summary>
         public static void Post(Action action) => mainThread.Enqueue(action);
@@ -377,6 +384,7 @@ namespace EngineStandIn
             Time.time += dt;
             FrameCount++;
             Input.BeginFrame();
+            if (SynchronousIO && !SpinWait.SpinUntil(() => Volatile.Read(ref pendingIO) <= 0, 10000)) Console.Error.WriteLine("IO TIMEOUT " + pendingIO + " scene " + ActiveScene + " frame " + FrameCount);
             while (mainThread.TryDequeue(out Action a))
             {
                 try { a(); } catch (Exception e) { Report(e); }
@@ -447,7 +455,7 @@ namespace EngineStandIn
             while (mainThread.TryDequeue(out _)) { }
             pendingLoad = null;
             Resetting?.Invoke();
-            Time.time = 0; Time.deltaTime = 0; FrameCount = 0;
+            Time.time = 0; Time.deltaTime = 0; FrameCount = 0; pendingIO = 0;
             ActiveScene = ""; QuitRequested = false;
             Exceptions.Clear();
         }

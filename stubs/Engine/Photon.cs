@@ -158,7 +158,11 @@ public static class PhotonNetwork
 
     static TcpClient socket;
     static StreamWriter writer;
-    static int generation;
+    static int generation, awaiting;
+    static readonly HashSet<string> answers = new HashSet<string> { "welcome", "authFailed", "joinedLobby", "joinRandomFailed", "joinFailed", "createFailed", "joined", "left", "friends" };
+
+    static void Await() { Interlocked.Increment(ref awaiting); Host.BeginIO(); }
+    static void Answered() { if (Interlocked.Decrement(ref awaiting) >= 0) Host.EndIO(); else Interlocked.Increment(ref awaiting); }
 
     static PhotonNetwork() { Host.Resetting += () => { Close(false); AuthValues = null; Friends = null; OnEventCall = null; }; }
 
@@ -182,6 +186,7 @@ public static class PhotonNetwork
         connectionState = ConnectionState.Connecting;
         connectionStateDetailed = ClientState.ConnectingToMasterserver;
         int gen = ++generation;
+        Await();
         var hello = new JsonObject { ["op"] = "hello", ["name"] = player.NickName, ["version"] = gameVersion };
         if (AuthValues != null)
         {
@@ -203,7 +208,8 @@ public static class PhotonNetwork
             client.Connect(ServerAddress, ServerPort);
             reader = new StreamReader(client.GetStream());
             var w = new StreamWriter(client.GetStream()) { AutoFlush = true };
-            Host.Post(() => { if (gen == generation) { socket = client; writer = w; Send(hello); } });
+            Host.Post(() => { if (gen == generation) { socket = client; writer = w; } });
+            w.WriteLine(hello.ToJsonString());
         }
         catch (Exception)
         {
@@ -214,6 +220,7 @@ public static class PhotonNetwork
                 Dispatch(p => p.OnFailedToConnectToPhoton(DisconnectCause.ExceptionOnConnect));
                 Dispatch(p => p.OnDisconnectedFromPhoton());
             });
+            Answered();
             return;
         }
         try
@@ -223,6 +230,7 @@ public static class PhotonNetwork
             {
                 JsonObject msg = JsonNode.Parse(line).AsObject();
                 Host.Post(() => { if (gen == generation) Handle(msg); });
+                if (answers.Contains((string)msg["ev"])) Answered();
             }
         }
         catch (Exception) { }
@@ -248,6 +256,7 @@ public static class PhotonNetwork
     static void Close(bool callback)
     {
         generation++;
+        Host.EndIO(Interlocked.Exchange(ref awaiting, 0));
         try { socket?.Close(); } catch (Exception) { }
         bool was = connectionState != ConnectionState.Disconnected;
         Reset();
@@ -282,6 +291,7 @@ public static class PhotonNetwork
             Debug.LogWarning(op + " failed: not connected to the server.");
             return false;
         }
+        if (op != "raise") Await();
         Send(op, msg);
         return true;
     }

@@ -160,6 +160,7 @@ namespace UnityEngine
                 string type = headers != null && headers.TryGetValue("Content-Type", out string t) ? t : "application/x-www-form-urlencoded";
                 request.Content.Headers.TryAddWithoutValidation("Content-Type", type);
             }
+            Host.BeginIO();
             Task.Run(async () =>
             {
                 try
@@ -171,6 +172,7 @@ namespace UnityEngine
                 }
                 catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
                 done = true;
+                Host.EndIO();
             });
         }
 
