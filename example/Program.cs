@@ -206,9 +206,11 @@ public class Player
         bool mouse = Hit(g);
         if (mouse) Host.Send(g, "OnMouseDown");
         Frame();
+        // Across first, then straight up or down onto the target, as a hand moves a card.
+        Vector3 corner = new Vector3(to.x, from.y, from.z);
         for (int i = 1; i <= 10; i++)
         {
-            Input.mousePosition = ScreenPoint(Vector3.Lerp(from, to, i / 10f));
+            Input.mousePosition = ScreenPoint(i <= 5 ? Vector3.Lerp(from, corner, i / 5f) : Vector3.Lerp(corner, to, (i - 5) / 5f));
             if (mouse && !g.Equals(null)) Host.Send(g, "OnMouseDrag");
             Frame();
         }
