@@ -91,6 +91,7 @@ public sealed class Peer : IDisposable
 
     public Peer(string name = "peer", string userId = null)
     {
+        World.StartServer();
         socket.Connect("127.0.0.1", World.RelayPort);
         writer = new StreamWriter(socket.GetStream()) { AutoFlush = true };
         var reader = new StreamReader(socket.GetStream());
