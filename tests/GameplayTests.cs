@@ -319,4 +319,181 @@ public class GameplayTests
         Assert.False(Cell(2, 0).isOccupied || Cell(2, 1).isOccupied);
         Assert.True(Cell(2, 2).isOccupied && Cell(0, 0).isHole);
     }
+
+    [Fact]
+    public void A_full_board_with_no_special_card_left_is_a_draw_on_both()
+    {
+        using var peer = new Peer();
+        using var w = AsHost(peer);
+        foreach (GameObject card in Cards()) Host.DestroyImmediate(card);
+        GameObject last = Hand(0);
+        for (int r = 0; r < 4; r++)
+            for (int c = 0; c < 4; c++)
+                if (r != 3 || c != 3) peer.Raise(0, r + "_" + c + "_" + (r + 2 * c) % 4);
+        w.Until(() => TurnManager.Instance.Turn == 15);
+        Assert.True(TurnManager.Instance.gameIsRunning);
+        last.GetComponent<BoxCollider2D>().enabled = true;
+        Play(w, last, 3, 3);
+        Assert.Equal("Game Draw", (string)Event(w, peer, 7)["content"]);
+        Assert.False(TurnManager.Instance.gameIsRunning);
+        Assert.NotNull(w.P.Find("DrawAnimation(Clone)"));
+        Assert.Same(AudioManager.Instance.draw, AudioManager.Instance.audioSource.clip);
+        w.Wait(3.6f);
+        Assert.True(w.Active("GoBackToMenuButton") && w.Active("RematchButton"));
+    }
+
+    [Fact]
+    public void A_draw_asked_for_is_accepted_or_declined_by_the_other_player()
+    {
+        using var peer = new Peer();
+        using var w = AsHost(peer);
+        w.Click("DrawButton");
+        Assert.True(w.Active("DrawConfirmPanel"));
+        Assert.False(w.Active("DrawButton"));
+        w.Click("DrawConfirmPanel/YesButton");
+        Event(w, peer, 9);
+        peer.Raise(11, "request declined");
+        w.Until(() => w.P.Find("RequestDeclined(Clone)") != null);
+        Assert.True(w.Active("DrawButton"));
+
+        peer.Raise(9, "Draw Requested");
+        w.Until(() => w.Active("DrawRequestPanel"));
+        Assert.False(w.Active("DrawButton"));
+        w.Click("DrawRequestPanel/NoButton");
+        Event(w, peer, 11);
+        w.Wait(0.4f);
+        Assert.False(w.Find("DrawRequestPanel").activeSelf);
+
+        w.Click("DrawButton");
+        w.Click("DrawConfirmPanel/YesButton");
+        peer.Raise(10, "request accepted");
+        w.Until(() => w.P.Find("DrawAnimation(Clone)") != null);
+        Assert.False(TurnManager.Instance.gameIsRunning);
+        Assert.False(TurnManager.Instance.showTurnDuration);
+        w.Until(() => peer.Got("roomProps", m => m["props"]?[TurnManager.ShowTurnDuration] != null) != null);
+    }
+
+    [Fact]
+    public void Emoticons_show_on_both_and_lock_the_buttons_for_the_cooldown()
+    {
+        using var peer = new Peer();
+        using var w = AsHost(peer);
+        w.Click("Emoticons/Emo_Happy");
+        Assert.Equal("Emo_Happy", (string)Event(w, peer, 5)["content"]);
+        Assert.NotNull(w.P.Find("HappyEmoji(Clone)"));
+        Assert.All(ObjectManagerGPS.Instance.emoticonButtons, b => Assert.False(b.interactable));
+        w.Wait(3.1f);
+        Assert.All(ObjectManagerGPS.Instance.emoticonButtons, b => Assert.True(b.interactable));
+        Assert.Null(w.P.Find("HappyEmoji(Clone)"));
+
+        peer.Raise(5, "Emo_Angry");
+        w.Until(() => w.P.Find("AngryEmoji(Clone)") != null);
+        Assert.Same(AudioManager.Instance.AngryEmotiConSFX, AudioManager.Instance.audioSourceSecondary.clip);
+        Assert.False(ObjectManagerGPS.Instance.emoticonButtons[0].interactable);
+    }
+
+    [Fact]
+    public void Rematch_is_asked_for_and_declined_or_accepted()
+    {
+        using var peer = new Peer();
+        using var w = AsHost(peer);
+        peer.Raise(10, "request accepted");
+        w.Until(() => w.Active("RematchButton"));
+        w.Click("RematchButton");
+        Event(w, peer, 8);
+        Assert.False(w.Active("RematchButton"));
+
+        peer.Raise(8, "Rematch invitation");
+        w.Until(() => w.Active("RematchPanel"));
+        w.Click("RematchPanel/NoButton");
+        w.Wait(0.4f);
+        Assert.False(w.Find("RematchPanel").activeSelf);
+
+        peer.Raise(8, "Rematch invitation");
+        w.Until(() => w.Active("RematchPanel"));
+        TurnManager before = TurnManager.Instance;
+        w.Click("RematchPanel/YesButton");
+        Event(w, peer, 12);
+        w.Until(() => before == null && TurnManager.Instance != null && Cards().Length == 12);
+        w.Until(() => Cards().All(c => c.GetComponent<BoxCollider2D>().enabled));
+        Assert.Equal(false, PhotonNetwork.room.CustomProperties[TurnManager.GameEnded]);
+
+        TurnManager second = TurnManager.Instance;
+        peer.Raise(12, "reload scene for rematch");
+        w.Until(() => second == null && TurnManager.Instance != null);
+    }
+
+    [Fact]
+    public void Back_to_the_menu_leaves_the_room_and_starts_the_menu_managers_again()
+    {
+        using var peer = new Peer();
+        using var w = AsHost(peer);
+        NetworkManager network = NetworkManager.Instance;
+        peer.Raise(10, "request accepted");
+        w.Until(() => w.Active("GoBackToMenuButton"));
+        w.Click("GoBackToMenuButton");
+        Assert.True(network == null);
+        w.Until(() => Host.ActiveScene == "MainScreen" && NetworkManager.Instance != null);
+        w.Until(() => peer.Got("playerLeft") != null);
+        Assert.False(PhotonNetwork.inRoom);
+        Assert.False(NetworkManager.Instance.IsHostPlayer);
+        w.Until(() => PhotonNetwork.insideLobby);
+        w.Click("BattleButton");
+        w.Until(() => PhotonNetwork.inRoom);
+    }
+
+    [Fact]
+    public void The_opponent_leaving_before_during_and_after_the_game()
+    {
+        using (var peer = new Peer())
+        using (var w = AsGuest(peer))
+        {
+            peer.Dispose();
+            w.Until(() => Host.ActiveScene == "MainScreen");
+        }
+        using (var peer = new Peer())
+        using (var w = AsHost(peer))
+        {
+            Register(w);
+            peer.Send("setPlayerProps", new JsonObject { ["props"] = new JsonObject { ["UniqueId"] = w.S.device, ["Coins"] = 300 } });
+            peer.Raise(0, "0_0_0");
+            w.Until(() => Cell(0, 0).isOccupied);
+            peer.Dispose();
+            w.Until(() => PhotonNetwork.room.PlayerCount == 1);
+            w.Wait(2.1f);
+            Assert.Equal(600, GPGDemo.Instance.coinsValue);
+            Assert.Equal("1", PlayerPrefs.GetString("Trophy"));
+            Assert.NotNull(w.P.Find("WinAnimation(Clone)"));
+            w.Wait(0.1f);
+            Assert.Equal(200, (int)ServerUser(w.S.device)["Coins"]);
+            w.Wait(7);
+            Assert.True(w.Active("GoBackToMenuButton"));
+        }
+        using (var peer = new Peer())
+        using (var w = AsHost(peer))
+        {
+            peer.Raise(10, "request accepted");
+            w.Until(() => w.Active("RematchButton"));
+            peer.Dispose();
+            w.Until(() => w.Active("RematchStatusNoti"));
+            Assert.False(w.Active("RematchButton"));
+        }
+    }
+
+    [Fact]
+    public void A_relay_disconnect_in_the_game_says_so()
+    {
+        int relay = World.FreePort();
+        var server = new StandInServer(World.FreePort(), relay, System.AppContext.BaseDirectory);
+        using var peer = new Peer(port: relay);
+        using var w = new World(relayPort: relay).ToMainScreen();
+        w.Click("BattleButton");
+        w.Until(() => PhotonNetwork.inRoom);
+        peer.Send("joinRandom");
+        w.Until(() => TurnManager.Instance != null);
+        server.Stop();
+        w.Until(() => Check_Network.Instance.instanceCanvas != null);
+        Assert.Equal("Disconnected from Server!!", w.Text("InternetFailureHandler(Clone)/Panel/WarningText"));
+        Assert.True(w.Active("Panel/RetryButton") && w.Active("Panel/QuitButton"));
+    }
 }

@@ -21,7 +21,7 @@ public sealed class World : IDisposable
     public readonly Player P;
     public readonly Settings S;
 
-    static int FreePort()
+    public static int FreePort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
@@ -38,13 +38,13 @@ public sealed class World : IDisposable
         server = new StandInServer(HttpPort, RelayPort, AppContext.BaseDirectory);
     }
 
-    public World(string scene = "LogoScreen", string fbUser = "", string applink = "", string device = null, bool server = true, int width = 480)
+    public World(string scene = "LogoScreen", string fbUser = "", string applink = "", string device = null, bool server = true, int width = 480, int relayPort = 0)
     {
         StartServer();
         S = new Settings
         {
             device = device ?? "test-" + Guid.NewGuid().ToString("N").Substring(0, 8), fbUser = fbUser, applink = applink, prefsDir = null, scene = scene,
-            server = "http://127.0.0.1:" + (server ? HttpPort : FreePort()) + "/", relay = "127.0.0.1:" + (server ? RelayPort : FreePort()), width = width,
+            server = "http://127.0.0.1:" + (server ? HttpPort : FreePort()) + "/", relay = "127.0.0.1:" + (relayPort != 0 ? relayPort : server ? RelayPort : FreePort()), width = width,
         };
         P = new Player(S, false);
         Host.SynchronousIO = true;
@@ -89,10 +89,10 @@ public sealed class Peer : IDisposable
     readonly StreamWriter writer;
     readonly List<JsonObject> inbox = new List<JsonObject>();
 
-    public Peer(string name = "peer", string userId = null)
+    public Peer(string name = "peer", string userId = null, int port = 0)
     {
         World.StartServer();
-        socket.Connect("127.0.0.1", World.RelayPort);
+        socket.Connect("127.0.0.1", port != 0 ? port : World.RelayPort);
         writer = new StreamWriter(socket.GetStream()) { AutoFlush = true };
         var reader = new StreamReader(socket.GetStream());
         new Thread(() =>
