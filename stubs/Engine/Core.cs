@@ -258,6 +258,11 @@ namespace UnityEngine
 
     public class YieldInstruction { }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;

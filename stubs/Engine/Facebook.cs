@@ -62,9 +62,14 @@ namespace Facebook.Unity
 
         static FB() { Host.Resetting += () => { IsInitialized = false; AccessToken.CurrentAccessToken = null; }; }
 
+        // The SDK keeps the session on the device between launches, beside the game's own settings.
+        const string SavedToken = "FacebookSDK.token", SavedUser = "FacebookSDK.user";
+
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
         {
             IsInitialized = true;
+            if (PlayerPrefs.HasKey(SavedToken))
+                AccessToken.CurrentAccessToken = new AccessToken { TokenString = PlayerPrefs.GetString(SavedToken), UserId = PlayerPrefs.GetString(SavedUser) };
             Host.Post(() => onInitComplete?.Invoke());
         }
 
@@ -78,12 +83,21 @@ namespace Facebook.Unity
             Call(System.Net.Http.HttpMethod.Post, "login?user=" + Uri.EscapeDataString(DeviceUser), null, r =>
             {
                 if (r.Error == null)
+                {
                     r.AccessToken = AccessToken.CurrentAccessToken = new AccessToken { TokenString = r.ResultDictionary["access_token"].ToString(), UserId = r.ResultDictionary["user_id"].ToString() };
+                    PlayerPrefs.SetString(SavedToken, r.AccessToken.TokenString);
+                    PlayerPrefs.SetString(SavedUser, r.AccessToken.UserId);
+                }
                 callback?.Invoke(r);
             });
         }
 
-        public static void LogOut() => AccessToken.CurrentAccessToken = null;
+        public static void LogOut()
+        {
+            AccessToken.CurrentAccessToken = null;
+            PlayerPrefs.DeleteKey(SavedToken);
+            PlayerPrefs.DeleteKey(SavedUser);
+        }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {

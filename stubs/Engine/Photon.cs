@@ -292,6 +292,7 @@ public static class PhotonNetwork
             return false;
         }
         if (op != "raise") Await();
+        msg["name"] = player.NickName;
         Send(op, msg);
         return true;
     }

@@ -134,6 +134,7 @@ public class StandInServer
     {
         string op = (string)m["op"];
         if (op != "hello" && c.UserId == null) return;
+        if (op != "hello" && m["name"] != null) c.Name = (string)m["name"];
         switch (op)
         {
             case "hello":
