@@ -38,12 +38,12 @@ public sealed class World : IDisposable
         server = new StandInServer(HttpPort, RelayPort, AppContext.BaseDirectory);
     }
 
-    public World(string scene = "LogoScreen", string fbUser = "", string applink = "", string device = null, bool server = true, int width = 480, int relayPort = 0)
+    public World(string scene = "LogoScreen", string fbUser = "", string applink = "", string device = null, bool server = true, int width = 480, int relayPort = 0, string prefsDir = null)
     {
         StartServer();
         S = new Settings
         {
-            device = device ?? "test-" + Guid.NewGuid().ToString("N").Substring(0, 8), fbUser = fbUser, applink = applink, prefsDir = null, scene = scene,
+            device = device ?? "test-" + Guid.NewGuid().ToString("N").Substring(0, 8), fbUser = fbUser, applink = applink, prefsDir = prefsDir, scene = scene,
             server = "http://127.0.0.1:" + (server ? HttpPort : FreePort()) + "/", relay = "127.0.0.1:" + (relayPort != 0 ? relayPort : server ? RelayPort : FreePort()), width = width,
         };
         P = new Player(S, false);
@@ -73,6 +73,16 @@ public sealed class World : IDisposable
         try { action(); }
         finally { Console.SetOut(was); }
         return sw.ToString();
+    }
+
+    /// <summary>A call to the stand-in server, as another device would make it.</summary>
+    public static JsonNode Http(string path, string json = null)
+    {
+        StartServer();
+        using var http = new System.Net.Http.HttpClient();
+        string url = "http://127.0.0.1:" + HttpPort + "/" + path;
+        var answer = json == null ? http.GetAsync(url).Result : http.PostAsync(url, new System.Net.Http.StringContent(json)).Result;
+        return JsonNode.Parse(answer.Content.ReadAsStringAsync().Result);
     }
 
     public void Dispose()

@@ -39,6 +39,7 @@ public class StandInServer
     {
         public string UniqueId, FacebookId, PlayerId, Name, DeviceType;
         public int Coins;
+        public long Seen;
     }
 
     readonly object gate = new object();
@@ -361,6 +362,7 @@ public class StandInServer
             case "checkuser":
                 string uid = (string)m["UniqueId"];
                 if (!users.TryGetValue(uid, out User u)) users[uid] = u = new User { UniqueId = uid };
+                u.Seen = DateTime.UtcNow.Ticks;
                 u.FacebookId = (string)m["FacebookId"]; u.PlayerId = (string)m["PlayerId"]; u.Name = (string)m["Name"]; u.DeviceType = (string)m["DeviceType"];
                 Log("api: user " + uid + " (" + u.Name + ", facebook " + u.FacebookId + ") registered, coins " + u.Coins);
                 return Response("Success", u, null);
@@ -370,9 +372,10 @@ public class StandInServer
                 Log("api: coins of " + c.UniqueId + " (" + c.Name + ") now " + c.Coins);
                 return Response("Success", c, null);
             case "notification":
-                User to = users.Values.FirstOrDefault(x => x.FacebookId == (string)m["ToId"]);
+                // A player signed in on several devices gets it on the last one used.
+                User to = users.Values.Where(x => x.FacebookId == (string)m["ToId"]).OrderBy(x => x.Seen).LastOrDefault();
                 if (to == null) return Response("Error", null, "Friend not registered");
-                User from = users.Values.FirstOrDefault(x => x.FacebookId == (string)m["FromId"]);
+                User from = users.Values.Where(x => x.FacebookId == (string)m["FromId"]).OrderBy(x => x.Seen).LastOrDefault();
                 var note = new JsonObject
                 {
                     ["Title"] = m["Title"]?.DeepClone(), ["Message"] = m["Message"]?.DeepClone(),
