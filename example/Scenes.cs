@@ -530,7 +530,7 @@ public static class Scenes
         tm.tutorial7particle = Skeleton(Prefab("Particle7"), "animation");
         tm.tutorial8particle = Skeleton(Prefab("Particle8"), "animation");
 
-        GameObject slot1 = Slot("Slot1", 0, 0, true), slot2 = Slot("Slot2", 0, 0, false);
+        GameObject slot1 = Slot("Slot1", -1, 0, true), slot2 = Slot("Slot2", 1, 0, false);
         GameObject piece = UI("Piece", null, 0, -3);
         piece.layer = CardLayer;
         piece.With<Image>();

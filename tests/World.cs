@@ -46,6 +46,11 @@ public sealed class World : IDisposable
             device = device ?? "test-" + Guid.NewGuid().ToString("N").Substring(0, 8), fbUser = fbUser, applink = applink, prefsDir = prefsDir, scene = scene,
             server = "http://127.0.0.1:" + (server ? HttpPort : FreePort()) + "/", relay = "127.0.0.1:" + (relayPort != 0 ? relayPort : server ? RelayPort : FreePort()), width = width,
         };
+        // A new process: the game's own statics start over.
+        foreach (var (type, field, value) in new (System.Type, string, object)[] {
+            (typeof(Purchaser), "m_StoreController", null), (typeof(Purchaser), "m_StoreExtensionProvider", null),
+            (typeof(tutorialTouch), "counttutorial", 0), (typeof(tutorialTouch), "Istouch", false), (typeof(NotificationManager), "openedByNotificationClick", false) })
+            type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(null, value);
         P = new Player(S, false);
         Host.SynchronousIO = true;
     }
