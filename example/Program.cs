@@ -250,6 +250,7 @@ public class Player
     {
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0) return;
+        if (w[0] == "click" || w[0] == "show" || w[0] == "tree") w = new[] { w[0] }.Concat(w.Length > 1 ? new[] { string.Join(" ", w.Skip(1)) } : new string[0]).ToArray();
         GameObject Need(int i)
         {
             GameObject g = w.Length > i ? Find(w[i]) : null;
