@@ -142,16 +142,5 @@ public sealed class Peer : IDisposable
         lock (inbox) return inbox.Where(m => (string)m["ev"] == ev).ToList();
     }
 
-    /// <summary>What the game prints while the action runs.</summary>
-    public static string Printed(Action action)
-    {
-        TextWriter was = Console.Out;
-        var sw = new StringWriter();
-        Console.SetOut(sw);
-        try { action(); }
-        finally { Console.SetOut(was); }
-        return sw.ToString();
-    }
-
     public void Dispose() => socket.Close();
 }
