@@ -173,5 +173,9 @@ public class MenuTests
         Assert.Equal(factor, w.Find("TopUICanvas/TopBar").transform.localScale.x, 3);
         Assert.Equal(-4, w.Find("SwipeButton").transform.position.y, 3);
         Assert.Equal(new Vector3(factor, 1, 1), w.Find("SwipeButton").transform.ScaleAsPerScreen());
+        Assert.Equal(-factor, w.Find("SwipeButton/FBBattleSwipeButton").transform.PositionAsPerScreen().x, 3);
+        w.P.Execute("scene GamePlayArea");
+        w.Wait(0.1f);
+        Assert.Equal(factor, w.Find("BoardBackGround").transform.localScale.x, 3);
     }
 }
