@@ -200,7 +200,7 @@ public class GameplayTests
             Assert.NotNull(w.P.Find("WinAnimation(Clone)"));
             Assert.False(ObjectManagerGPS.Instance.boardBackGround.activeSelf);
             w.Wait(0.1f);
-            Assert.Equal(1L, Social.Scores("YOUR_LEADERBOARD_ID")[w.S.device]);
+            Assert.Contains("YOUR_LEADERBOARD_ID: " + w.S.device + " 1", World.Printed(Social.ShowLeaderboardUI));
             Assert.Equal(600, (int)ServerUser(w.S.device)["Coins"]);
             Assert.False(w.Active("GoBackToMenuButton"));
             w.Wait(7);
@@ -454,8 +454,9 @@ public class GameplayTests
         using (var peer = new Peer())
         using (var w = AsHost(peer))
         {
-            Register(w);
-            peer.Send("setPlayerProps", new JsonObject { ["props"] = new JsonObject { ["UniqueId"] = w.S.device, ["Coins"] = 300 } });
+            string leaver = "leaver-" + w.S.device;
+            World.Http("api/checkuser", "{\"UniqueId\":\"" + leaver + "\"}");
+            peer.Send("setPlayerProps", new JsonObject { ["props"] = new JsonObject { ["UniqueId"] = leaver, ["Coins"] = 300 } });
             peer.Raise(0, "0_0_0");
             w.Until(() => Cell(0, 0).isOccupied);
             peer.Dispose();
@@ -465,7 +466,7 @@ public class GameplayTests
             Assert.Equal("1", PlayerPrefs.GetString("Trophy"));
             Assert.NotNull(w.P.Find("WinAnimation(Clone)"));
             w.Wait(0.1f);
-            Assert.Equal(200, (int)ServerUser(w.S.device)["Coins"]);
+            Assert.Equal(200, (int)ServerUser(leaver)["Coins"]);
             w.Wait(7);
             Assert.True(w.Active("GoBackToMenuButton"));
         }

@@ -82,7 +82,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)Host.Attach(this, typeof(T));
 
         public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type t) => components.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -106,8 +105,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public static GameObject Find(string name) => Host.Roots().Select(r => r.transform.FindDeep(name)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
     }
 
     public class Component : Object
@@ -117,7 +114,6 @@ namespace UnityEngine
         public Transform transform => owner?.transform;
         public string tag { get => owner.tag; set => owner.tag = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type t) => owner.GetComponent(t);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
@@ -135,7 +131,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
 
         public Vector3 position
@@ -200,17 +195,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        internal Transform FindDeep(string name)
-        {
-            if (this.name == name) return this;
-            foreach (Transform c in children)
-            {
-                Transform f = c.FindDeep(name);
-                if (f != null) return f;
-            }
-            return null;
-        }
     }
 
     public class RectTransform : Transform
@@ -248,11 +232,8 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(c => c.owner == this && c.root == routine);
         public void StopCoroutine(string methodName) => Host.StopCoroutines(c => c.owner == this && c.methodName == methodName);
         public void StopCoroutine(Coroutine routine) => Host.StopCoroutines(c => c == routine);
-        public void StopAllCoroutines() => Host.StopCoroutines(c => c.owner == this);
         public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Host.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => Host.CancelInvokes(this, methodName);
         public static void print(object message) => Debug.Log(message);
     }
 

@@ -221,7 +221,6 @@ namespace EngineStandIn
         }
 
         internal static void AddInvoke(MonoBehaviour mb, string name, float time, float rate) => invokes.Add((mb, name, Time.time + time, rate));
-        internal static void CancelInvokes(MonoBehaviour mb, string name) => invokes.RemoveAll(i => i.mb == mb && (name == null || i.name == name));
 
         // ---- destroying ----
 

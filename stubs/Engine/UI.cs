@@ -21,7 +21,6 @@ namespace UnityEngine.Events
         internal readonly List<PersistentCall> calls = new List<PersistentCall>();
         readonly List<Action> listeners = new List<Action>();
         public void AddListener(Action call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
         /// <summary>Wires a handler as the editor would, so that a copy of the object keeps it.</summary>
         public void AddPersistentListener(object target, string method, object argument = null) => calls.Add(new PersistentCall(target, method, argument));
         public void Invoke()
