@@ -497,4 +497,56 @@ public class GameplayTests
         Assert.Equal("Disconnected from Server!!", w.Text("InternetFailureHandler(Clone)/Panel/WarningText"));
         Assert.True(w.Active("Panel/RetryButton") && w.Active("Panel/QuitButton"));
     }
+
+    [Fact]
+    public void Lines_count_one_owner_and_one_animal_and_bad_moves_are_refused()
+    {
+        using var peer = new Peer();
+        using var w = AsHost(peer);
+        peer.Raise(0, "9_9_1");
+        peer.Raise(0, "1_1");
+        peer.Raise(0, "0_0_0");
+        w.Until(() => Cell(0, 0).isOccupied);
+        Assert.Equal(1, TurnManager.Instance.Turn);
+        Assert.Single(ObjectManagerGPS.Instance.cardHolder.GetComponentsInChildren<CardProperties>());
+
+        GameObject card = Hand(0);
+        Vector3 origin = card.transform.position;
+        Play(w, card, 0, 0);
+        Assert.Equal(origin, card.transform.position);
+        Assert.True(card.GetComponent<BoxCollider2D>().enabled);
+        Play(w, card, 1, 1);
+        peer.Raise(0, "2_2_1");
+        w.Until(() => Cell(2, 2).isOccupied);
+        Assert.True(TurnManager.Instance.gameIsRunning);
+        Assert.Empty(ResultManager.Instance.matchedPositions);
+
+        peer.Raise(0, "2_0_0");
+        w.Until(() => Cell(2, 0).isOccupied);
+        Play(w, Hand(2), 3, 3);
+        peer.Raise(0, "1_0_0");
+        w.Until(() => !TurnManager.Instance.gameIsRunning);
+        Assert.Equal(3, ResultManager.Instance.matchedPositions.Count);
+        Assert.Contains(ObjectManagerGPS.Instance.boardCell[0][0], ResultManager.Instance.matchedPositions);
+        Assert.Contains(ObjectManagerGPS.Instance.boardCell[2][0], ResultManager.Instance.matchedPositions);
+    }
+
+    [Fact]
+    public void A_full_board_is_no_draw_while_a_special_card_is_in_hand()
+    {
+        using var peer = new Peer();
+        using var w = AsHost(peer);
+        foreach (GameObject card in Cards()) Host.DestroyImmediate(card);
+        Hand(ObjectManagerGPS.Instance.bombIndex);
+        GameObject last = Hand(0);
+        for (int r = 0; r < 4; r++)
+            for (int c = 0; c < 4; c++)
+                if (r != 3 || c != 3) peer.Raise(0, r + "_" + c + "_" + (r + 2 * c) % 4);
+        w.Until(() => TurnManager.Instance.Turn == 15);
+        Play(w, last, 3, 3);
+        w.Wait(0.5f);
+        Assert.True(TurnManager.Instance.gameIsRunning);
+        Assert.DoesNotContain(peer.All("event"), m => (int)m["code"] == 7);
+        Assert.Null(w.P.Find("DrawAnimation(Clone)"));
+    }
 }
