@@ -275,7 +275,6 @@ namespace EngineStandIn
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component from) CopyFields(from, (Component)pair.Value, map);
                 copy.name = source.name + "(Clone)";
-                copy.active = source.active;
                 if (parent != null) copy.transform.SetParent(parent, !keepLocal);
                 if (position.HasValue) copy.transform.position = position.Value;
                 if (rotation.HasValue) copy.transform.rotation = rotation.Value;
@@ -287,7 +286,6 @@ namespace EngineStandIn
 
         static GameObject CloneTree(GameObject source, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
         {
-            Type[] types = source.components.Where(c => !(c is Transform) && !c.destroyed).Select(c => c.GetType()).ToArray();
             var copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             copy.layer = source.layer;
             copy.tag = source.tag;
