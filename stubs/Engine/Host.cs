@@ -422,8 +422,7 @@ namespace EngineStandIn
 
         static void Triggers()
         {
-            List<BoxCollider2D> live = objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.GetComponents<BoxCollider2D>()).Where(c => c.enabled).ToList();
+            List<BoxCollider2D> live = Components<BoxCollider2D>().ToList();
             var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
