@@ -308,15 +308,16 @@ public class GameplayTests
         Assert.Equal(3, struck.Distinct().Count());
         Assert.DoesNotContain((0, 0), struck);
         Assert.Same(AudioManager.Instance.thunderSFX, AudioManager.Instance.audioSource.clip);
+        w.Wait(2.1f);
 
         foreach (var (r, c) in new[] { (2, 0), (2, 1), (2, 2) })
         {
-            peer.Raise(0, r + "_" + c + "_0");
+            peer.Raise(0, r + "_" + c + "_" + c);
             w.Until(() => Cell(r, c).isOccupied);
         }
         peer.Raise(4, "2_0_2_1_0_0_");
-        w.Wait(3.1f);
-        Assert.False(Cell(2, 0).isOccupied || Cell(2, 1).isOccupied);
+        w.Until(() => !Cell(2, 0).isOccupied && !Cell(2, 1).isOccupied);
+        w.Wait(1.1f);
         Assert.True(Cell(2, 2).isOccupied && Cell(0, 0).isHole);
     }
 

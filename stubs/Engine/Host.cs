@@ -450,9 +450,11 @@ namespace EngineStandIn
         {
             foreach (GameObject r in Roots()) DestroyImmediate(r);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); contacts.Clear();
-            while (mainThread.TryDequeue(out _)) { }
             pendingLoad = null;
             Resetting?.Invoke();
+            // Answers still on their way belong to the ended world: they are let in, then dropped.
+            SpinWait.SpinUntil(() => Volatile.Read(ref pendingIO) <= 0, 10000);
+            while (mainThread.TryDequeue(out _)) { }
             Time.time = 0; Time.deltaTime = 0; FrameCount = 0; pendingIO = 0;
             ActiveScene = ""; QuitRequested = false;
             Exceptions.Clear();
