@@ -532,6 +532,7 @@ public static class Scenes
 
         GameObject slot1 = Slot("Slot1", -1, 0, true), slot2 = Slot("Slot2", 1, 0, false);
         GameObject piece = UI("Piece", null, 0, -3);
+        piece.transform.SetParent(tm.alldestory[0].transform);
         piece.layer = CardLayer;
         piece.With<Image>();
         piece.With<BoxCollider2D>().size = new Vector2(0.9f, 0.9f);

@@ -121,6 +121,11 @@ public class ServicesTests
         w.Wait(3.1f);
         Assert.Equal(0, tutorialTouch.counttutorial);
         Assert.True(tm.Alltutorial[0].activeSelf && !tm.Alltutorial[7].activeSelf);
+        w.Click("Buttons/CloseButton");
+        Assert.False(piece.activeInHierarchy);
+        w.Click("Buttons/OpenButton");
+        Assert.True(piece.activeInHierarchy && piece.GetComponent<UnityEngine.UI.Image>().enabled);
+        Assert.Equal(-3, piece.transform.position.y, 2);
     }
 
     [Fact]
