@@ -110,7 +110,6 @@ public class FacebookManager : MonoBehaviour
             if (FB.IsInitialized)
             {
                 Debug.Log("facebook sdk Initialized Logging In ");
-                FB.GetAppLink(DeepLinkCallback);
 
                 FacebookLogin();
             }
@@ -208,6 +207,8 @@ public class FacebookManager : MonoBehaviour
         // Photon connection and the picture fetch start together; the picture callback later
         // overwrites localPlayerUID with the name.
         NetworkManager.Instance.ConnectToPhoton_Facebook();
+        // Read after the reconnect has begun, so the room it names is joined on the Facebook connection.
+        FB.GetAppLink(DeepLinkCallback);
 
         FetchFBProfilePic();
 

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using EngineStandIn;
@@ -9,9 +8,9 @@ using Xunit;
 
 public class FacebookTests
 {
-    static World SignedIn(string user, string device = null, string prefsDir = null, string applink = "")
+    static World SignedIn(string user)
     {
-        var w = new World(fbUser: user, device: device, prefsDir: prefsDir, applink: applink).ToMainScreen();
+        var w = new World(fbUser: user).ToMainScreen();
         w.Click("SettingButton");
         w.Click("FBStatusButton");
         w.Until(() => PlayerPrefs.GetString("facebook") == "active" && FBFriendsManager.Instance.friendsPic.Count == 2 && PhotonNetwork.insideLobby);
@@ -152,11 +151,11 @@ public class FacebookTests
         }
         string token = (string)World.Http("graph/login?user=1001", "")["access_token"];
         string request = (string)World.Http("graph/me/apprequests?access_token=" + token, "data=1001&message=Join")["request"];
-        string dir = Path.Combine(Path.GetTempPath(), "prefs-" + System.Guid.NewGuid().ToString("N"));
-        using (SignedIn("1002", "bob-phone", dir)) { }
         using var peer = new Peer("Alice Archer", "1001");
         peer.Send("joinOrCreate", new JsonObject { ["room"] = "1001", ["maxPlayers"] = 2, ["isOpen"] = true, ["isVisible"] = true });
-        using var bob = new World(fbUser: "1002", device: "bob-phone", prefsDir: dir, applink: "https://game.example/?request_ids=" + request);
+        using var bob = new World(fbUser: "1002", applink: "https://game.example/?request_ids=" + request).ToMainScreen();
+        bob.Click("SettingButton");
+        bob.Click("FBStatusButton");
         bob.Until(() => Host.ActiveScene == "GamePlayArea", 40);
         Assert.Equal("1001", PhotonNetwork.room.Name);
         Assert.Equal("1001", FacebookManager.Instance.roomID);
