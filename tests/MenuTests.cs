@@ -1,3 +1,4 @@
+using System.Linq;
 using EngineStandIn;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,14 +32,16 @@ public class MenuTests
         Assert.True(w.Active("Panel/RetryButton") && w.Active("Panel/QuitButton"));
 
         Check_Network.Instance.checkAddress = live;
-        GPGDemo old = GPGDemo.Instance;
+        var old = new MonoBehaviour[] { GPGDemo.Instance, NotificationManager.Instance, FacebookManager.Instance };
+        PlayerPrefs.SetInt("Coins", 600);
         w.Click("Panel/RetryButton");
-        Assert.True(old == null && NotificationManager.Instance == null && FacebookManager.Instance == null);
         Assert.False(Check_Network.Instance.noConnectionDetected);
         w.Until(() => Host.ActiveScene == "SplashScreen");
         w.ToMainScreen();
         w.Wait(2);
         Assert.True(Check_Network.Instance.instanceCanvas == null);
+        Assert.All(new MonoBehaviour[] { GPGDemo.Instance, NotificationManager.Instance, FacebookManager.Instance }, m => Assert.True(m != null && !old.Contains(m)));
+        Assert.Equal("600", w.Text("CoinsButton"));
 
         Check_Network.Instance.checkAddress = "http://127.0.0.1:1/";
         w.Until(() => Check_Network.Instance.instanceCanvas != null);

@@ -365,6 +365,8 @@ namespace EngineStandIn
             var (name, op) = pendingLoad.Value;
             if (op != null && op.progress < 0.9f) { op.progress = Math.Min(0.9f, op.progress + 0.3f); return; }
             pendingLoad = null;
+            // What was destroyed in the frame that asked for the scene is gone before the scene wakes.
+            DestroyDue();
             foreach (GameObject r in Roots().Where(r => !r.persistent)) DestroyImmediate(r);
             destroyQueue.RemoveAll(d => d.obj.destroyed);
             contacts.RemoveWhere(p => p.Item1.destroyed || p.Item2.destroyed);
@@ -411,13 +413,18 @@ namespace EngineStandIn
             FrameUpdate?.Invoke();
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
+            DestroyDue();
+            behaviours.RemoveAll(b => b.destroyed);
+            coroutines.RemoveAll(c => c.done || c.owner.destroyed);
+        }
+
+        static void DestroyDue()
+        {
             foreach (var d in destroyQueue.Where(d => d.at <= Time.time + 1e-5f).ToList())
             {
                 destroyQueue.Remove(d);
                 DestroyImmediate(d.obj);
             }
-            behaviours.RemoveAll(b => b.destroyed);
-            coroutines.RemoveAll(c => c.done || c.owner.destroyed);
         }
 
         static void Triggers()
