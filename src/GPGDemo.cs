@@ -39,6 +39,7 @@ public class GPGDemo : MonoBehaviour
 
     void Start()
     {
+        LogIn();
         StartCoroutine(LoadMainScreen());
     }
 

@@ -513,6 +513,15 @@ public class NetworkManager : PunBehaviour
 
     IEnumerator OthePlayerDisconnectedBeforeGamestart()
     {
+        // The host may still be loading the gameplay scene that it goes back from.
+        while (ObjectManagerGPS.Instance == null)
+        {
+            yield return null;
+        }
+        if (PhotonNetwork.inRoom)
+            PhotonNetwork.LeaveRoom();
+        IsHostPlayer = false;
+        IsGuestPlayer = false;
         ObjectManagerGPS.Instance.OverLayBackGround.SetActive(true);
         ObjectManagerGPS.Instance.connectionStatus.SetActive(false);
         ObjectManagerGPS.Instance.LoadingBar.GetComponentInChildren<Image>().fillAmount = 0;

@@ -101,8 +101,9 @@ public class TurnManager : PunBehaviour
         ObjectManagerGPS.Instance.tempRotate();
         ObjectManagerGPS.Instance.BombHandlerLocal();
         StartCoroutine(ShowTurnPopUp());
-        AudioManager.Instance.audioSource.clip = AudioManager.Instance.yourTurnSFX;
-        AudioManager.Instance.audioSource.Play();
+        // On the second source, so the opponent's card sound that came with the turn plays on.
+        AudioManager.Instance.audioSourceSecondary.clip = AudioManager.Instance.yourTurnSFX;
+        AudioManager.Instance.audioSourceSecondary.Play();
     }
 
     IEnumerator ShowTurnPopUp()

@@ -128,7 +128,7 @@ public class GameplayTests
         Assert.Equal(false, PhotonNetwork.room.CustomProperties[TurnManager.GameEnded]);
         Assert.Equal(0, TurnManager.Instance.Turn);
         Assert.True(ObjectManagerGPS.Instance.turnPopUp.activeSelf);
-        Assert.Same(AudioManager.Instance.yourTurnSFX, AudioManager.Instance.audioSource.clip);
+        Assert.Same(AudioManager.Instance.yourTurnSFX, AudioManager.Instance.audioSourceSecondary.clip);
         Assert.Equal(0, ObjectManagerGPS.Instance.Board.transform.eulerAngles.z, 3);
         w.Wait(2.1f);
         Assert.Same(AudioManager.Instance.gamePlayMusic, AudioManager.Instance.audioSourceMusic.clip);
@@ -156,6 +156,8 @@ public class GameplayTests
         w.Until(() => Cell(0, 3).isOccupied);
         Assert.Equal(CardName.shark, Cell(0, 3).cur_Card.GetComponent<CardProperties>().cardName);
         Assert.Equal(CardOwner.remote, Cell(0, 3).cur_Card.GetComponent<CardProperties>().cardOwner);
+        Assert.Same(AudioManager.Instance.sharkSFX, AudioManager.Instance.audioSource.clip);
+        Assert.Same(AudioManager.Instance.yourTurnSFX, AudioManager.Instance.audioSourceSecondary.clip);
         Assert.Equal(ObjectManagerGPS.Instance.boardCell[0][3].position, Cell(0, 3).cur_Card.position);
         Assert.Equal(2, TurnManager.Instance.Turn);
         Assert.All(Cards(), c => Assert.True(c.GetComponent<BoxCollider2D>().enabled));
@@ -182,7 +184,6 @@ public class GameplayTests
         using (var w = AsHost(peer))
         {
             Register(w);
-            Social.localUser.Authenticate(null);
             Play(w, Hand(0), 3, 0);
             peer.Raise(0, "0_0_0");
             w.Until(() => Cell(0, 0).isOccupied);
@@ -451,6 +452,29 @@ public class GameplayTests
         {
             peer.Dispose();
             w.Until(() => Host.ActiveScene == "MainScreen");
+        }
+        using (var w = new World().ToMainScreen())
+        {
+            w.Click("BattleButton");
+            w.Until(() => PhotonNetwork.inRoom);
+            using (var quitter = new Peer())
+            {
+                quitter.Send("joinRandom");
+                System.Threading.SpinWait.SpinUntil(() => quitter.Got("joined") != null, 5000);
+            }
+            // The guest is gone before the host's next frame, so it leaves while the host loads the game.
+            System.Threading.Thread.Sleep(200);
+            w.Until(() => ObjectManagerGPS.Instance != null);
+            w.Until(() => Host.ActiveScene == "MainScreen" && PhotonNetwork.insideLobby);
+            Assert.False(NetworkManager.Instance.IsHostPlayer || NetworkManager.Instance.IsGuestPlayer);
+            using var third = new Peer();
+            w.Click("BattleButton");
+            w.Until(() => PhotonNetwork.inRoom);
+            third.Send("joinRandom");
+            w.Until(() => TurnManager.Instance != null && TurnManager.Instance.gameIsRunning);
+            Assert.True(NetworkManager.Instance.IsHostPlayer && !NetworkManager.Instance.IsGuestPlayer);
+            Assert.Equal(0, ObjectManagerGPS.Instance.Board.transform.eulerAngles.z, 3);
+            Assert.Empty(Host.Exceptions);
         }
         using (var peer = new Peer())
         using (var w = AsHost(peer))

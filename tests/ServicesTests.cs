@@ -52,17 +52,17 @@ public class ServicesTests
     }
 
     [Fact]
-    public void The_trophy_button_signs_in_and_then_shows_the_leaderboard()
+    public void The_trophy_button_shows_the_leaderboard_or_signs_in()
     {
         using var w = new World().ToMainScreen();
-        Assert.False(Social.localUser.authenticated);
-        GPGDemo.Instance.OnAddScoreToLeaderBorad(3, "YOUR_LEADERBOARD_ID");
-        w.Click("TrophyButton");
-        Assert.True(Social.localUser.authenticated);
         GPGDemo.Instance.OnAddScoreToLeaderBorad(4, "YOUR_LEADERBOARD_ID");
         w.Wait(0.1f);
         string board = World.Printed(() => w.Click("TrophyButton"));
         Assert.Contains("YOUR_LEADERBOARD_ID: " + w.S.device + " 4", board);
+        // A player whose sign-in did not go through is asked again by the button.
+        Social.localUser.GetType().GetProperty("authenticated").SetValue(Social.localUser, false);
+        w.Click("TrophyButton");
+        Assert.True(Social.localUser.authenticated);
     }
 
     [Fact]
