@@ -105,6 +105,7 @@ public class Check_Network : MonoBehaviour
                 }
             }
         }
+        www.Dispose();
     }
 
     

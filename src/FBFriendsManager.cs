@@ -141,8 +141,7 @@ public class FBFriendsManager : MonoBehaviour {
         friendDetail.requestStatusShadow = ((Text)friendClone.transform.Find("RequestStatusShadow").GetComponent<Text>());
         friendDetail.requestStatus=((Text)friendClone.transform.Find("RequestStatus").GetComponent<Text>());
 
-        // Each row adds 130 to the scroll content height, which RemoveAllFriends does not shrink
-        // back.
+        // Each row adds 130 to the scroll content height, and RemoveAllFriends takes it back.
         contentObj.sizeDelta = new Vector2(contentObj.sizeDelta.x, contentObj.sizeDelta.y + 130);
 
         // friendsID and friendList are added in step, so equal indices refer to the same friend.
@@ -175,6 +174,7 @@ public class FBFriendsManager : MonoBehaviour {
     public void RemoveAllFriends()
     {
         Debug.Log("removeAllFriends Called");
+        contentObj.sizeDelta = new Vector2(contentObj.sizeDelta.x, contentObj.sizeDelta.y - 130 * friendList.Count);
         for (int i = 0; i < friendList.Count; i++)
         {
             Destroy(friendList[i]);

@@ -50,6 +50,10 @@ public class FacebookManager : MonoBehaviour
 
     void OnEnable()
     {
+        // A later copy is destroyed in Awake and starts no sign-in of its own.
+        if (Instance != this)
+            return;
+
         // Facebook is initialised only when the "facebook" key is "active"; with no key or any
         // other value, FaceboolIDGot is set at once so waiting code does not stall on a sign-in
         // that never starts.
@@ -333,16 +337,16 @@ public class FacebookManager : MonoBehaviour
     {
         Debug.Log("friends result : \n" + result.RawResult);
 
-        // With a Graph error the dictionary or its "data" entry can be missing, and the loop below
-        // then throws.
+        // With a Graph error the dictionary or its "data" entry can be missing; then no friend is
+        // listed and the loading overlay is still hidden.
         var info = (IDictionary<string, object>)result.ResultDictionary;
 
-        List<object> friendsList = info["data"] as List<object>;
+        List<object> friendsList = info != null && info.ContainsKey("data") ? info["data"] as List<object> : null;
 
         // Old rows are destroyed first so that repeated fetches do not duplicate friends.
         FBFriendsManager.Instance.RemoveAllFriends();
 
-        for (var i = 0; i < friendsList.Count; i++)
+        for (var i = 0; friendsList != null && i < friendsList.Count; i++)
         {
             IDictionary<string, object> friend = friendsList[i] as IDictionary<string, object>;
 
@@ -396,9 +400,10 @@ public class FacebookManager : MonoBehaviour
             Debug.Log("Deep Link : " + result.Url);
 
             // The offset of 12 is the length of "request_ids=", so tempRequestId points at the
-            // first ID character, for example 1 in "?request_ids=123%2C456".
+            // first ID character, for example 1 in "?request_ids=123%2C456". Without the parameter
+            // the search starts at 0.
             int indexReqest = new Uri(result.Url).Query.IndexOf("request_ids=");
-            int tempRequestId = indexReqest + 12;
+            int tempRequestId = indexReqest == -1 ? 0 : indexReqest + 12;
             // The ID ends at the first "%" (an encoded comma between several IDs), else at "&",
             // else at the end of the query.
             int tempLastIndexId = new Uri(result.Url).Query.IndexOf("%", tempRequestId);

@@ -26,8 +26,7 @@ public class InitialCardGeneration : MonoBehaviour
     }
 
     /// <summary>
-    /// Fields are reset here, but totalProbabilty is only added to, so any inspector value is kept
-    /// as an offset.
+    /// Fields are reset here, totalProbabilty too, so an inspector value is not kept as an offset.
     /// </summary>
     void Start()
     {
@@ -39,6 +38,7 @@ public class InitialCardGeneration : MonoBehaviour
         indexPerChances.Add(new KeyValuePair<string, float>(ObjectManagerGPS.Instance.thunderIndex.ToString(), thunderChance));
         indexPerChances.Sort(Comapare2);
 
+        totalProbabilty = 0;
         for (int i = 0; i < indexPerChances.Count; i++)
         {
             totalProbabilty += indexPerChances[i].Value;

@@ -28,7 +28,8 @@ public class NetworkManager : PunBehaviour
 
         else
         {
-            Destroy(this);
+            Destroy(gameObject);
+            return;
         }
 
         Debug.Log("userName:::" + Instance.localPlayerUID);
@@ -85,6 +86,7 @@ public class NetworkManager : PunBehaviour
 
             Debug.Log("Connecting using Photon Only");
             PhotonNetwork.ConnectUsingSettings("1.0");
+            StartCoroutine(waitForJoinLobbyRandom());
         }
 
         else
@@ -194,6 +196,7 @@ public class NetworkManager : PunBehaviour
             int progress = (int)(operation.progress * 100);
             shadowText.text = string.Empty + progress + "%";
             percentText.text = string.Empty + progress + "%";
+            fillImage.fillAmount = operation.progress;
 
             yield return null;
         }

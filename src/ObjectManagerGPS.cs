@@ -68,6 +68,7 @@ public class ObjectManagerGPS : MonoBehaviour
 	public GameObject congratsEmoji;
 	public Button[] emoticonButtons;
 	public float emotiConCoolDown;
+	int emotiConCoolDowns;
 
 	[Header("WinAnimationCards")]
 	public GameObject[] Player_WinCards;
@@ -189,8 +190,9 @@ public class ObjectManagerGPS : MonoBehaviour
 			{
 				Debug.Log("BombHandlerLocal called");
 				// Each index is sent to the other player (event code 6) before it is removed
-				// locally, so both sides remove the same entry. Indices are collected in ascending
-				// order, and each removal shifts later entries down by one.
+				// locally, so both sides remove the same entry. Indices are taken from the highest
+				// down, so a removal does not shift the entries still to be removed.
+				indexToBeRemoved.Reverse();
 				foreach (int index in indexToBeRemoved)
 				{
 					string data = string.Empty + index;
@@ -460,6 +462,7 @@ public class ObjectManagerGPS : MonoBehaviour
 		// twice.
 		RaiseEventCheck.Instance.RaiseTheEvent("Rematch invitation", 8);
 		var sentobj = Instantiate(requestSent);
+		Destroy(sentobj, 2f);
 		RematchButton.SetActive(false);
 	}
 
@@ -552,14 +555,16 @@ public class ObjectManagerGPS : MonoBehaviour
 	public IEnumerator DisableEmoticon()
 	{
 
-		// Every emoticon button is locked for emotiConCoolDown seconds. This applies to received
-		// emojis too, so the local player cannot reply until the cooldown ends.
+		// Every emoticon button is locked for emotiConCoolDown seconds after the latest emoji. This
+		// applies to received emojis too, so the local player cannot reply until the cooldown ends.
+		emotiConCoolDowns++;
 		for (int i = 0; i < emoticonButtons.Length; i++)
 		{
 			emoticonButtons[i].interactable = false;
 		}
 
 		yield return new WaitForSeconds(emotiConCoolDown);
+		if (--emotiConCoolDowns > 0) yield break;
 
 		for (int i = 0; i < emoticonButtons.Length; i++)
 		{

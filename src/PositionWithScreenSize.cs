@@ -18,9 +18,7 @@ public class PositionWithScreenSize : MonoBehaviour {
 
         dimension.x = dimension.x * (screenRatio / refScreenRatio);
 
-        // The local x is scaled but written to the world position, so the two agree only under an
-        // untransformed parent.
-        transform.position = dimension;
+        transform.localPosition = dimension;
 
 
 

@@ -520,6 +520,7 @@ public class RaiseEventCheck : MonoBehaviour
                 Destroy(ObjectManagerGPS.Instance.boardCell[row][col].GetComponent<CellProperties>().cur_Card.gameObject);
             }
             GameObject boxAnimObj = Instantiate(boxCardAnimLocal[index], ObjectManagerGPS.Instance.boardCell[row][col].position, Quaternion.identity);
+            AudioManager.Instance.audioSource.volume = 0.6f;
             AudioManager.Instance.SpecialCardSFX(2);
             Vector3 originScale = boxAnimObj.transform.ScaleAsPerScreen();
             boxAnimObj.transform.localScale = Vector3.zero;
@@ -529,7 +530,6 @@ public class RaiseEventCheck : MonoBehaviour
             AudioManager.Instance.audioSource.volume = 1f;
             boxAnimObj.SetActive(false);
             GameObject localCard = Instantiate(objToSpawnLocal[index], ObjectManagerGPS.Instance.boardCell[row][col].position, Quaternion.identity, ObjectManagerGPS.Instance.cardHolder);
-            AudioManager.Instance.audioSource.volume = 0.6f;
             AudioManager.Instance.NormalCardSFX(index);
             // The local card shows its second child, which grows in over 0.5 s, instead of the
             // first.
@@ -664,7 +664,7 @@ public class RaiseEventCheck : MonoBehaviour
         {
             for (int j = 0; j <= 3; j++)
             {
-                if (ObjectManagerGPS.Instance.boardCell[i][j].GetComponent<CellProperties>().isBombAffected || ObjectManagerGPS.Instance.boardCell[i][j].GetComponent<CellProperties>().isBombAffected)
+                if (ObjectManagerGPS.Instance.boardCell[i][j].GetComponent<CellProperties>().isBombAffected || ObjectManagerGPS.Instance.boardCell[i][j].GetComponent<CellProperties>().isHole)
                 {
                     boardCellCount += 1;
                 }

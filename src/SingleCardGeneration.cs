@@ -49,6 +49,7 @@ public class SingleCardGeneration : MonoBehaviour
         indexPerChances.Add(new KeyValuePair<string, float>("CommonCard", commonCardChance));
 
         indexPerChances.Sort(Compare2);
+        totalProbabilty = 0;
         for (int i = 0; i < indexPerChances.Count; i++)
         {
             totalProbabilty += indexPerChances[i].Value;

@@ -40,8 +40,7 @@ public class TutorialManager : MonoBehaviour
     }
     /// <summary>
     /// Closing the canvas re-shows the hint and step for the current index so the player resumes
-    /// where they left off. Steps 5 and 7 show nothing here, and any index of 8 or more reaches the
-    /// final else, which indexes past an eight-element array.
+    /// where they left off. Steps 5 and 7 show nothing here, nor does an index of 8 or more.
     /// </summary>
     public void OncloseCanvas()
     {
@@ -90,7 +89,7 @@ public class TutorialManager : MonoBehaviour
        else if(tutorialTouch.counttutorial==7)
       {
       }
-       else
+       else if(tutorialTouch.counttutorial < Alltutorial.Length)
       {
                 AllSkipScreen[tutorialTouch.counttutorial].SetActive(true);
                 Alltutorial[tutorialTouch.counttutorial].SetActive (true);
@@ -169,8 +168,8 @@ public class TutorialManager : MonoBehaviour
        
         tutorialTouch.counttutorial++;
          
-        // Hides steps 0 to 6 before showing the new one, so only one step is visible at a time.
-        for (int i = 0; i < 7; i++)
+        // Hides steps 0 to 7 before showing the new one, so only one step is visible at a time.
+        for (int i = 0; i < 8; i++)
         {
             Alltutorial[i].SetActive(false);
         }

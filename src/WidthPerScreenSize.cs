@@ -18,7 +18,7 @@ public class WidthPerScreenSize : MonoBehaviour
 
         Vector3 localPosition=transform.localPosition;
         localPosition.x=(localPosition.x*(screenRatio/refScreenRatio));
-        transform.position=localPosition;
+        transform.localPosition=localPosition;
 
     }
 }

@@ -240,6 +240,7 @@ public class tutorialTouch : MonoBehaviour
                 gameObject.GetComponent<Animation> ().Stop ("sel_animation");
             this.transform.position = mainPOs;
             transform.rotation= Quaternion.Euler(new Vector3(0, 0,0));
+            StopCoroutine(coroutine);
             StartCoroutine(coroutine);
         }
     }
@@ -256,8 +257,8 @@ public class tutorialTouch : MonoBehaviour
         transform.position = col.transform.position;
         transform.rotation= Quaternion.Euler(new Vector3(0, 0,0));
         gameObject.GetComponent<Animation> ().Stop ("sel_animation");
-        // Default hand-off to the next step after 4 s. Step 5 also schedules wait at 3 s, so wait
-        // runs twice there.
+        // Default hand-off to the next step after 4 s. Steps 5 to 7 cancel it for their own, so wait
+        // runs once.
         Invoke("wait", 4f);
         counttutorial++;
         if (counttutorial == 1)
@@ -302,6 +303,7 @@ public class tutorialTouch : MonoBehaviour
             slt2.gameObject.GetComponent<Image>().enabled = false;
 
             Invoke("wait_bomb",1f);
+            CancelInvoke("wait");
             Invoke("wait",3f);
         }
         else if(counttutorial == 6)
@@ -388,6 +390,7 @@ public class tutorialTouch : MonoBehaviour
             t3.transform.parent = TutorialManager.Instance.tutorial6[2].gameObject.transform;
         TutorialManager.Instance.tutorial6[2].GetComponent<Image>().enabled = false;
         
+        CancelInvoke("wait");
         Invoke("wait", 3f);
             
     }
@@ -395,6 +398,7 @@ public class tutorialTouch : MonoBehaviour
     {
         yield return new WaitForSeconds(2f);
         slt2.gameObject.GetComponent<Image>().enabled = true;
+        CancelInvoke("wait");
         Invoke("wait",1.5f);
     }
     /// <summary>

@@ -8,9 +8,9 @@ using Xunit;
 
 public class FacebookTests
 {
-    static World SignedIn(string user)
+    static World SignedIn(string user, string prefsDir = null)
     {
-        var w = new World(fbUser: user).ToMainScreen();
+        var w = new World(fbUser: user, prefsDir: prefsDir).ToMainScreen();
         w.Click("SettingButton");
         w.Click("FBStatusButton");
         w.Until(() => PlayerPrefs.GetString("facebook") == "active" && FBFriendsManager.Instance.friendsPic.Count == 2 && PhotonNetwork.insideLobby);
@@ -47,9 +47,11 @@ public class FacebookTests
         w.P.Pause(true);
         w.P.Pause(false);
         w.Until(() => !FB.IsLoggedIn);
+        w.Click("SettingButton");
+        w.Until(() => !ObjectManager.Instance.loadingObj.activeSelf);
+        Assert.Empty(FBFriendsManager.Instance.friendList);
 
         FB.GraphUrl = "http://127.0.0.1:" + World.HttpPort + "/graph/";
-        w.Click("SettingButton");
         w.Click("FBStatusButton");
         Assert.False(PlayerPrefs.HasKey("facebook"));
         w.Wait(0.1f);
@@ -130,14 +132,24 @@ public class FacebookTests
     }
 
     [Fact]
-    public void Signing_in_registers_the_player_on_the_game_server()
+    public void Signing_in_registers_the_player_on_the_game_server_and_the_saved_session_signs_in_once_at_launch()
     {
-        using var w = SignedIn("1003");
-        w.Wait(0.2f);
-        JsonNode user = User("1003");
-        Assert.Equal(w.S.device, (string)user["UniqueId"]);
-        Assert.Equal("Carol Cooper", (string)user["Name"]);
-        Assert.Equal(w.S.device, (string)user["PlayerId"]);
+        string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + System.Guid.NewGuid().ToString("N"));
+        string device;
+        using (var w = SignedIn("1003", prefs))
+        {
+            w.Wait(0.2f);
+            JsonNode user = User("1003");
+            Assert.Equal(w.S.device, (string)user["UniqueId"]);
+            Assert.Equal("Carol Cooper", (string)user["Name"]);
+            Assert.Equal(w.S.device, (string)user["PlayerId"]);
+            device = w.S.device;
+        }
+        using var again = new World(fbUser: "1003", device: device, prefsDir: prefs).ToMainScreen();
+        again.Until(() => FBFriendsManager.Instance.friendsPic.Count == 2 && PhotonNetwork.insideLobby);
+        again.Wait(0.5f);
+        Assert.Empty(Host.Exceptions);
+        System.IO.Directory.Delete(prefs, true);
     }
 
     [Fact]

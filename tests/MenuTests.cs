@@ -174,6 +174,7 @@ public class MenuTests
         float factor = (960f / 854f) / (480f / 854f);
         Assert.Equal(factor, w.Find("MainBGCanvas/Background").transform.localScale.x, 3);
         Assert.Equal(factor, w.Find("TopUICanvas/TopBar").transform.localScale.x, 3);
+        Assert.Equal(4, w.Find("TopUICanvas/TopBar").transform.position.y, 3);
         Assert.Equal(-4, w.Find("SwipeButton").transform.position.y, 3);
         Assert.Equal(new Vector3(factor, 1, 1), w.Find("SwipeButton").transform.ScaleAsPerScreen());
         Assert.Equal(-factor, w.Find("SwipeButton/FBBattleSwipeButton").transform.PositionAsPerScreen().x, 3);

@@ -112,7 +112,13 @@ public class ServicesTests
                 Assert.Equal(90, piece.transform.eulerAngles.z, 1);
             }
             if (step == 5) Assert.NotNull(tm.alldestory[4].transform.Find("BombBlast(Clone)"));
-            w.Wait(step == 6 ? 7 : 4.1f);
+            if (step == 6)
+            {
+                w.Wait(4.1f);
+                w.P.Drag(piece, w.Find("Slot2"));
+                Assert.Equal(6, tutorialTouch.counttutorial);
+            }
+            w.Wait(step == 6 ? 2.9f : 4.1f);
             if (step == 6) Assert.All(tm.tutorial6, t => Assert.False(t.GetComponent<UnityEngine.UI.Image>().enabled));
             Assert.True(tm.Alltutorial[step].activeSelf);
         }
@@ -147,6 +153,10 @@ public class ServicesTests
         w.Click("Buttons/OpenButton");
         Assert.Equal(0, tutorialTouch.counttutorial);
         Assert.True(tm.Alltutorial[0].activeSelf && tm.alldestory[0].activeSelf && !tm.alldestory[3].activeSelf);
+        for (int i = 1; i <= 8; i++) w.Click("Buttons/SkipButton");
+        w.Click("Buttons/CloseButton");
+        Assert.Empty(Host.Exceptions);
+        Assert.True(tm.alldestory[3].activeSelf);
     }
 
     [Fact]

@@ -221,6 +221,7 @@ namespace EngineStandIn
         }
 
         internal static void AddInvoke(MonoBehaviour mb, string name, float time, float rate) => invokes.Add((mb, name, Time.time + time, rate));
+        internal static void CancelInvoke(MonoBehaviour mb, string name) => invokes.RemoveAll(inv => inv.mb == mb && inv.name == name);
 
         // ---- destroying ----
 
