@@ -170,7 +170,7 @@ public static class Scenes
         Obj("NetworkManager").With<NetworkManager>();
         Obj("FacebookManager").With<FacebookManager>();
         ObjectManager om = Obj("ObjectManager").With<ObjectManager>();
-        tempcheck swipe = Obj("SwipeManager").With<tempcheck>();
+        SwipeManager swipe = Obj("SwipeManager").With<SwipeManager>();
         swipe.AnimTime = 0.4f;
         UIManager ui = Obj("UIManager").With<UIManager>();
         FBFriendsManager friends = Obj("FBFriendsManager").With<FBFriendsManager>();

@@ -7,8 +7,8 @@ public class BattleSwipeButton : MonoBehaviour {
 	{
 		// Ignored while settings is open, while a swipe is running or when already on the battle
 		// screen.
-		if (!ObjectManager.Instance.settingMenu.activeInHierarchy && !tempcheck.Instance.isProcessing && tempcheck.Instance.currentScreen != tempcheck.UScreen.BattleScreen) {
-			tempcheck.Instance.SwipeHandler (tempcheck.UScreen.BattleScreen);
+		if (!ObjectManager.Instance.settingMenu.activeInHierarchy && !SwipeManager.Instance.isProcessing && SwipeManager.Instance.currentScreen != SwipeManager.UScreen.BattleScreen) {
+			SwipeManager.Instance.SwipeHandler (SwipeManager.UScreen.BattleScreen);
 		}
 	}
 }

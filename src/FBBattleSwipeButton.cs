@@ -6,8 +6,8 @@ public class FBBattleSwipeButton : MonoBehaviour {
 	{
 		// Ignored while settings is open, while a swipe is running or when already on the
 		// friend-battle screen.
-		if (!ObjectManager.Instance.settingMenu.activeInHierarchy && !tempcheck.Instance.isProcessing && tempcheck.Instance.currentScreen != tempcheck.UScreen.FBBattleScreen) {
-			tempcheck.Instance.SwipeHandler (tempcheck.UScreen.FBBattleScreen);
+		if (!ObjectManager.Instance.settingMenu.activeInHierarchy && !SwipeManager.Instance.isProcessing && SwipeManager.Instance.currentScreen != SwipeManager.UScreen.FBBattleScreen) {
+			SwipeManager.Instance.SwipeHandler (SwipeManager.UScreen.FBBattleScreen);
 		}
 	}
 }

@@ -6,8 +6,8 @@ public class ShopSwipeButton : MonoBehaviour {
 	{
 		// Ignored while settings is open, while a swipe is running or when already on the shop
 		// screen.
-		if (!ObjectManager.Instance.settingMenu.activeInHierarchy && !tempcheck.Instance.isProcessing && tempcheck.Instance.currentScreen != tempcheck.UScreen.ShopScreen) {
-			tempcheck.Instance.SwipeHandler (tempcheck.UScreen.ShopScreen);
+		if (!ObjectManager.Instance.settingMenu.activeInHierarchy && !SwipeManager.Instance.isProcessing && SwipeManager.Instance.currentScreen != SwipeManager.UScreen.ShopScreen) {
+			SwipeManager.Instance.SwipeHandler (SwipeManager.UScreen.ShopScreen);
 		}
 	}
 }

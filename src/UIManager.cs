@@ -37,7 +37,7 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-           tempcheck.Instance.SwipeHandler(tempcheck.UScreen.ShopScreen);
+           SwipeManager.Instance.SwipeHandler(SwipeManager.UScreen.ShopScreen);
         }
        
     }
@@ -60,28 +60,28 @@ public class UIManager : MonoBehaviour
 
             // Opening settings from the Facebook battle or shop screen resets the tracked screen
             // to BattleScreen and sets the matching swipe-back animation name.
-            if (tempcheck.Instance.currentScreen == tempcheck.UScreen.FBBattleScreen)
+            if (SwipeManager.Instance.currentScreen == SwipeManager.UScreen.FBBattleScreen)
             {
-                tempcheck.Instance.swipeAnimation.AnimationName = "FBbattle-to-battle_swipe";
-                tempcheck.Instance.currentScreen = tempcheck.UScreen.BattleScreen;
+                SwipeManager.Instance.swipeAnimation.AnimationName = "FBbattle-to-battle_swipe";
+                SwipeManager.Instance.currentScreen = SwipeManager.UScreen.BattleScreen;
             }
-            else if (tempcheck.Instance.currentScreen == tempcheck.UScreen.ShopScreen)
+            else if (SwipeManager.Instance.currentScreen == SwipeManager.UScreen.ShopScreen)
             {
-                tempcheck.Instance.swipeAnimation.AnimationName = "shop-to-battle_swipe";
-                tempcheck.Instance.currentScreen = tempcheck.UScreen.BattleScreen;
+                SwipeManager.Instance.swipeAnimation.AnimationName = "shop-to-battle_swipe";
+                SwipeManager.Instance.currentScreen = SwipeManager.UScreen.BattleScreen;
             }
 
             // While settings are open, the screen holder is parked at anchor 1 and hidden.
-            ObjectManager.Instance.ScreenHolder.transform.position = tempcheck.Instance.panelAnchorPos[1].transform.position;
+            ObjectManager.Instance.ScreenHolder.transform.position = SwipeManager.Instance.panelAnchorPos[1].transform.position;
             ObjectManager.Instance.ScreenHolder.gameObject.SetActive(false);
 
         }
     }
     public void OnShopButtonClick()
     {
-        if (tempcheck.Instance.currentScreen != tempcheck.UScreen.ShopScreen)
+        if (SwipeManager.Instance.currentScreen != SwipeManager.UScreen.ShopScreen)
         {
-            tempcheck.Instance.SwipeHandler(tempcheck.UScreen.ShopScreen);
+            SwipeManager.Instance.SwipeHandler(SwipeManager.UScreen.ShopScreen);
         }
     }
 

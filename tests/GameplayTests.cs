@@ -85,7 +85,7 @@ public class GameplayTests
         poor.Click("BattleButton");
         poor.Wait(1);
         Assert.False(PhotonNetwork.inRoom);
-        Assert.Equal(tempcheck.UScreen.ShopScreen, tempcheck.Instance.currentScreen);
+        Assert.Equal(SwipeManager.UScreen.ShopScreen, SwipeManager.Instance.currentScreen);
     }
 
     [Fact]

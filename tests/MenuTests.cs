@@ -82,7 +82,7 @@ public class MenuTests
 
         w.Click("ShopButton");
         w.Wait(0.6f);
-        Assert.Equal(tempcheck.UScreen.ShopScreen, tempcheck.Instance.currentScreen);
+        Assert.Equal(SwipeManager.UScreen.ShopScreen, SwipeManager.Instance.currentScreen);
         Assert.Equal(ObjectManager.Instance.BattleTransform.position, ObjectManager.Instance.ShopPanel.transform.position);
         w.Click("MainBGCanvas/Background");
         Assert.False(ObjectManager.Instance.ShopPanel.activeSelf);
@@ -93,15 +93,15 @@ public class MenuTests
     {
         using var w = new World().ToMainScreen();
         w.Click("SwipeButton/ShopSwipeButton");
-        Assert.True(tempcheck.Instance.isProcessing);
-        Assert.Equal(ObjectManager.BattleToShop, tempcheck.Instance.swipeAnimation.AnimationName);
+        Assert.True(SwipeManager.Instance.isProcessing);
+        Assert.Equal(ObjectManager.BattleToShop, SwipeManager.Instance.swipeAnimation.AnimationName);
         w.Click("SwipeButton/FBBattleSwipeButton");
         w.Wait(1);
-        Assert.Equal(tempcheck.UScreen.ShopScreen, tempcheck.Instance.currentScreen);
+        Assert.Equal(SwipeManager.UScreen.ShopScreen, SwipeManager.Instance.currentScreen);
         Assert.Equal(ObjectManager.Instance.tempCheck[0].position, ObjectManager.Instance.Tempbuttn[0].position);
         w.Click("SwipeButton/FBBattleSwipeButton");
         w.Wait(1);
-        Assert.Equal(tempcheck.UScreen.FBBattleScreen, tempcheck.Instance.currentScreen);
+        Assert.Equal(SwipeManager.UScreen.FBBattleScreen, SwipeManager.Instance.currentScreen);
         Assert.Equal(ObjectManager.Instance.BattleTransform.position, ObjectManager.Instance.FBBattlePanel.transform.position);
 
         var drag = w.Find("SwipeArea").GetComponent<SwipeButtonAnimation>();

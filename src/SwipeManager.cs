@@ -3,7 +3,7 @@ using System.Collections;
 using DG.Tweening;
 using Spine.Unity;
 
-public class tempcheck : MonoBehaviour {
+public class SwipeManager : MonoBehaviour {
 
 	public enum UScreen{
 		ShopScreen , BattleScreen , FBBattleScreen
@@ -12,7 +12,7 @@ public class tempcheck : MonoBehaviour {
 	/// <summary>
 	/// Set in Awake, so the last instance to wake is the one others reach.
 	/// </summary>
-	public static tempcheck Instance;
+	public static SwipeManager Instance;
 
 
 	public float AnimTime;
