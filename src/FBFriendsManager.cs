@@ -123,10 +123,10 @@ public class FBFriendsManager : MonoBehaviour {
 
         Debug.Log("Friend name:" + name);
 
-        GameObject friendClone = (GameObject)Instantiate(friendsObj, contentObj.transform);
+        GameObject friendClone = Instantiate(friendsObj, contentObj.transform);
 
-        ((Text)friendClone.transform.Find("Name").GetComponent<Text>()).text = name;
-        ((Text)friendClone.transform.Find("NameShadow").GetComponent<Text>()).text = name;
+        friendClone.transform.Find("Name").GetComponent<Text>().text = name;
+        friendClone.transform.Find("NameShadow").GetComponent<Text>().text = name;
 
         FriendsDetail friendDetail= friendClone.GetComponent<FriendsDetail>();
 
@@ -134,12 +134,12 @@ public class FBFriendsManager : MonoBehaviour {
 
         friendDetail.name = name;
 
-        friendDetail.statusImg= ((Image)friendClone.transform.Find("Status").GetComponent<Image>());
-        friendDetail.requestImg= ((Image)friendClone.transform.Find("Battle").GetComponent<Image>());
+        friendDetail.statusImg= friendClone.transform.Find("Status").GetComponent<Image>();
+        friendDetail.requestImg= friendClone.transform.Find("Battle").GetComponent<Image>();
         
         
-        friendDetail.requestStatusShadow = ((Text)friendClone.transform.Find("RequestStatusShadow").GetComponent<Text>());
-        friendDetail.requestStatus=((Text)friendClone.transform.Find("RequestStatus").GetComponent<Text>());
+        friendDetail.requestStatusShadow = friendClone.transform.Find("RequestStatusShadow").GetComponent<Text>();
+        friendDetail.requestStatus=friendClone.transform.Find("RequestStatus").GetComponent<Text>();
 
         // Each row adds 130 to the scroll content height, and RemoveAllFriends takes it back.
         contentObj.sizeDelta = new Vector2(contentObj.sizeDelta.x, contentObj.sizeDelta.y + 130);
@@ -153,9 +153,9 @@ public class FBFriendsManager : MonoBehaviour {
             FB.API(id + "/picture?width=100&height=100", HttpMethod.GET,
              (IGraphResult result) => {
 
-                 ((Image)friendClone.transform.Find("ProfilePic").GetComponent<Image>()).color = Color.white;
+                 friendClone.transform.Find("ProfilePic").GetComponent<Image>().color = Color.white;
                  Sprite friendPic = Sprite.Create(result.Texture, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
-                 ((Image)friendClone.transform.Find("ProfilePic").GetComponent<Image>()).sprite = friendPic;
+                 friendClone.transform.Find("ProfilePic").GetComponent<Image>().sprite = friendPic;
                  friendPic.name = name;
 
                  Debug.Log("pic name : "+friendPic.name);

@@ -185,7 +185,7 @@ public class FacebookManager : MonoBehaviour
         else {
             Debug.Log("Login result  : " + result.RawResult);
 
-            var info = (IDictionary<string, object>)result.ResultDictionary;
+            var info = result.ResultDictionary;
 
             // A missing key throws KeyNotFoundException here, so the fields requested above must
             // stay in step with these reads.
@@ -339,7 +339,7 @@ public class FacebookManager : MonoBehaviour
 
         // With a Graph error the dictionary or its "data" entry can be missing; then no friend is
         // listed and the loading overlay is still hidden.
-        var info = (IDictionary<string, object>)result.ResultDictionary;
+        var info = result.ResultDictionary;
 
         List<object> friendsList = info != null && info.ContainsKey("data") ? info["data"] as List<object> : null;
 
