@@ -296,7 +296,7 @@ public class tutorialTouch : MonoBehaviour
         {
             gameObject.GetComponent<Image>().enabled = false;
            
-            t1 = Instantiate(TutorialManager.Instance.bombblast.gameObject, TutorialManager.Instance.alldestory[4].transform.position, transform.rotation) as GameObject;
+            t1 = Instantiate(TutorialManager.Instance.bombblast.gameObject, TutorialManager.Instance.alldestory[4].transform.position, transform.rotation);
       
             t1.transform.parent = TutorialManager.Instance.alldestory[4].gameObject.transform;
             
@@ -320,7 +320,7 @@ public class tutorialTouch : MonoBehaviour
            gameObject.GetComponent<Image>().enabled = false;
               slt1.gameObject.GetComponent<Image>().enabled = false;
              
-            t7 = Instantiate(TutorialManager.Instance.tutorial7particle.gameObject, TutorialManager.Instance.alldestory[5].transform.position, transform.rotation) as GameObject;
+            t7 = Instantiate(TutorialManager.Instance.tutorial7particle.gameObject, TutorialManager.Instance.alldestory[5].transform.position, transform.rotation);
       
             t7.transform.parent = TutorialManager.Instance.alldestory[5].gameObject.transform;
             StartCoroutine("Waittutorial7");
@@ -331,7 +331,7 @@ public class tutorialTouch : MonoBehaviour
              slt1.gameObject.GetComponent<Image>().enabled = false;
                    
 
-              t8 = Instantiate(TutorialManager.Instance.tutorial8particle.gameObject, TutorialManager.Instance.alldestory[6].transform.position, transform.rotation) as GameObject;
+              t8 = Instantiate(TutorialManager.Instance.tutorial8particle.gameObject, TutorialManager.Instance.alldestory[6].transform.position, transform.rotation);
       
           t8.transform.parent = TutorialManager.Instance.alldestory[6].gameObject.transform;
               StartCoroutine("Waittutorial8");
@@ -374,18 +374,18 @@ public class tutorialTouch : MonoBehaviour
     IEnumerator wait_Particle()
     {
         yield return new WaitForSeconds(0.5f);
-          GameObject t1= Instantiate(TutorialManager.Instance.tutorial6particle[0].gameObject, TutorialManager.Instance.tutorial6[0].gameObject.transform.position, transform.rotation) as GameObject;
+          GameObject t1= Instantiate(TutorialManager.Instance.tutorial6particle[0].gameObject, TutorialManager.Instance.tutorial6[0].gameObject.transform.position, transform.rotation);
       
             t1.transform.parent = TutorialManager.Instance.tutorial6[0].gameObject.transform;
         TutorialManager.Instance.tutorial6[0].GetComponent<Image>().enabled = false;
          yield return new WaitForSeconds(1.5f);
-       GameObject  t2= Instantiate(TutorialManager.Instance.tutorial6particle[0].gameObject, TutorialManager.Instance.tutorial6[1].transform.position, transform.rotation) as GameObject;
+       GameObject  t2= Instantiate(TutorialManager.Instance.tutorial6particle[0].gameObject, TutorialManager.Instance.tutorial6[1].transform.position, transform.rotation);
       
             t2.transform.parent = TutorialManager.Instance.tutorial6[1].gameObject.transform;
         
         TutorialManager.Instance.tutorial6[1].GetComponent<Image>().enabled = false;
          yield return new WaitForSeconds(1.5f);
-        GameObject  t3= Instantiate(TutorialManager.Instance.tutorial6particle[0].gameObject, TutorialManager.Instance.tutorial6[2].transform.position, transform.rotation) as GameObject;
+        GameObject  t3= Instantiate(TutorialManager.Instance.tutorial6particle[0].gameObject, TutorialManager.Instance.tutorial6[2].transform.position, transform.rotation);
       
             t3.transform.parent = TutorialManager.Instance.tutorial6[2].gameObject.transform;
         TutorialManager.Instance.tutorial6[2].GetComponent<Image>().enabled = false;
