@@ -24,6 +24,6 @@ public class LogoScreenManager : MonoBehaviour {
         delay = 5;
        yield return new WaitForSeconds(delay);
 
-       AsyncOperation async = SceneManager.LoadSceneAsync("SplashScreen");
+       SceneManager.LoadSceneAsync("SplashScreen");
     }
 }

@@ -171,7 +171,7 @@ public class NetworkManager : PunBehaviour
 
         Debug.Log("Rematch Method Called");
 
-        GameObject requestAccepted = Instantiate(ObjectManagerGPS.Instance.requestAccepted);
+        Instantiate(ObjectManagerGPS.Instance.requestAccepted);
 
 
         ObjectManagerGPS.Instance.OverLayBackGround.SetActive(true);

@@ -107,7 +107,6 @@ public class Network_Manager : Photon.PunBehaviour {
 		}
 		void UpdatePlayerTexts()
 		{
-			 PhotonPlayer LocalPlayer=PhotonNetwork.player;
 			 PhotonPlayer RemorePlayer=PhotonNetwork.player.GetNext();
 
 			if(RemorePlayer!=null)

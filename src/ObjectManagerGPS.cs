@@ -245,14 +245,12 @@ public class ObjectManagerGPS : MonoBehaviour
 	/// <param name="b">Event sender's unity button component</param>
 	public void EmotiConHandlerLocal(Button b)
 	{
-		string emojiname = string.Empty;
 		// The button's GameObject name is the key sent over the network (event code 5), so these
 		// names must match the cases in EmotiConHandlerRemote.
 		switch(b.gameObject.name)
 		{
 			case "Emo_Happy":
-			emojiname=b.gameObject.name;
-			RaiseEventCheck.Instance.RaiseTheEvent(emojiname,5);
+			RaiseEventCheck.Instance.RaiseTheEvent(b.gameObject.name,5);
 			var emojiObj=Instantiate(happyEmoji,emotiConSpawnPos.position,Quaternion.identity);
 			AudioManager.Instance.audioSourceSecondary.clip=AudioManager.Instance.HappyEmoticonSFX;
 			AudioManager.Instance.audioSourceSecondary.Play();
@@ -264,8 +262,7 @@ public class ObjectManagerGPS : MonoBehaviour
 
 
 			case "Emo_Angry":
-			emojiname=b.gameObject.name;
-			RaiseEventCheck.Instance.RaiseTheEvent(emojiname,5);
+			RaiseEventCheck.Instance.RaiseTheEvent(b.gameObject.name,5);
 			emojiObj=Instantiate(angryEmoji,emotiConSpawnPos.position,Quaternion.identity);
 			AudioManager.Instance.audioSourceSecondary.clip=AudioManager.Instance.AngryEmotiConSFX;
 			AudioManager.Instance.audioSourceSecondary.Play();
@@ -275,8 +272,7 @@ public class ObjectManagerGPS : MonoBehaviour
 
 
 			case "Emo_Congrats":
-			emojiname=b.gameObject.name;
-			RaiseEventCheck.Instance.RaiseTheEvent(emojiname,5);
+			RaiseEventCheck.Instance.RaiseTheEvent(b.gameObject.name,5);
 			emojiObj=Instantiate(congratsEmoji,emotiConSpawnPos.position,Quaternion.identity);
 			AudioManager.Instance.audioSourceSecondary.clip=AudioManager.Instance.CongratsEmoticonSFX;
 			AudioManager.Instance.audioSourceSecondary.Play();
@@ -296,7 +292,6 @@ public class ObjectManagerGPS : MonoBehaviour
 	/// <param name="emojiName">Emote name</param>
 	public void EmotiConHandlerRemote(string emojiName)
 	{
-		string emojiname=string.Empty;
 		// Shows the emoji without raising an event again, so a received emoji is not echoed back
 		// to the sender.
 		switch(emojiName)

@@ -557,7 +557,7 @@ public class RaiseEventCheck : MonoBehaviour
             if (!cellProps.isOccupied)
             {
                 Debug.Log("holeCardAnimation if Part ::ISLocal::" + IsLocal);
-                GameObject instHole = Instantiate(holeCardAnim, cellProps.transform.position, Quaternion.identity, ObjectManagerGPS.Instance.cardHolder);
+                Instantiate(holeCardAnim, cellProps.transform.position, Quaternion.identity, ObjectManagerGPS.Instance.cardHolder);
                 AudioManager.Instance.SpecialCardSFX(3);
                 cellProps.isOccupied = true;
                 cellProps.isHole = true;
@@ -571,7 +571,7 @@ public class RaiseEventCheck : MonoBehaviour
                 // later code touches it.
                 temp.DOScale(Vector3.zero, 0.5f);
                 Destroy(temp.gameObject, 0.5f);
-                GameObject instHole = Instantiate(holeCardAnim, cellProps.transform.position, Quaternion.identity, ObjectManagerGPS.Instance.cardHolder);
+                Instantiate(holeCardAnim, cellProps.transform.position, Quaternion.identity, ObjectManagerGPS.Instance.cardHolder);
                 AudioManager.Instance.SpecialCardSFX(3);
                 cellProps.isOccupied = true;
                 cellProps.isHole = true;

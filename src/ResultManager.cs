@@ -241,7 +241,7 @@ public class ResultManager : MonoBehaviour
                 // A z of -2 places the replacement in front of the card it covers.
                 cellPos.z = -2;
                 
-                GameObject obj = Instantiate(ObjectManagerGPS.Instance.Player_WinCards[val], cellPos, Quaternion.identity, ObjectManagerGPS.Instance.cardHolder);
+                Instantiate(ObjectManagerGPS.Instance.Player_WinCards[val], cellPos, Quaternion.identity, ObjectManagerGPS.Instance.cardHolder);
 
                 // The clip restarts on every matched cell. Because all of this happens in one
                 // frame, only one start is heard.
@@ -266,7 +266,7 @@ public class ResultManager : MonoBehaviour
                 Vector3 cellPos = placeholder.position;
                 cellPos.z = -2;
                 
-                GameObject obj = Instantiate(ObjectManagerGPS.Instance.Opponent_WinCards[val], cellPos, Quaternion.identity, ObjectManagerGPS.Instance.cardHolder);
+                Instantiate(ObjectManagerGPS.Instance.Opponent_WinCards[val], cellPos, Quaternion.identity, ObjectManagerGPS.Instance.cardHolder);
                 AudioManager.Instance.audioSource.clip = AudioManager.Instance.inMatchLose;
                 AudioManager.Instance.audioSource.Play();
 
