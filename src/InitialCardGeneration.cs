@@ -20,7 +20,7 @@ public class InitialCardGeneration : MonoBehaviour
     /// <summary>
     /// Sorts descending by chance, so the most likely card is checked first in the weighted pick.
     /// </summary>
-    private int Comapare2(KeyValuePair<string, float> a , KeyValuePair<string,float> b)
+    private int CompareByChanceDescending(KeyValuePair<string, float> a , KeyValuePair<string,float> b)
     {
         return b.Value.CompareTo(a.Value);
     }
@@ -36,7 +36,7 @@ public class InitialCardGeneration : MonoBehaviour
         indexPerChances.Add(new KeyValuePair<string, float>(ObjectManagerGPS.Instance.boxIndex.ToString() ,boxChance));
         indexPerChances.Add(new KeyValuePair<string, float>(ObjectManagerGPS.Instance.holeIndex.ToString() ,holeChance));
         indexPerChances.Add(new KeyValuePair<string, float>(ObjectManagerGPS.Instance.thunderIndex.ToString(), thunderChance));
-        indexPerChances.Sort(Comapare2);
+        indexPerChances.Sort(CompareByChanceDescending);
 
         totalProbabilty = 0;
         for (int i = 0; i < indexPerChances.Count; i++)

@@ -32,7 +32,7 @@ public class SingleCardGeneration : MonoBehaviour
 
     }
 
-    private int Compare2(KeyValuePair<string, float> a, KeyValuePair<string, float> b)
+    private int CompareByChanceDescending(KeyValuePair<string, float> a, KeyValuePair<string, float> b)
     {
         return b.Value.CompareTo(a.Value);
     }
@@ -48,7 +48,7 @@ public class SingleCardGeneration : MonoBehaviour
         indexPerChances.Add(new KeyValuePair<string, float>(ObjectManagerGPS.Instance.thunderIndex.ToString(), thunderChance));
         indexPerChances.Add(new KeyValuePair<string, float>("CommonCard", commonCardChance));
 
-        indexPerChances.Sort(Compare2);
+        indexPerChances.Sort(CompareByChanceDescending);
         totalProbabilty = 0;
         for (int i = 0; i < indexPerChances.Count; i++)
         {
