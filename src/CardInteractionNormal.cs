@@ -30,7 +30,7 @@ public class CardInteractionNormal : MonoBehaviour
 
     private void OnMouseDown()
     {
-        skeletonAnimation.AnimationName = "card_selected";
+        skeletonAnimation.AnimationName = ObjectManagerGPS.card_selected;
     }
 
     /// <summary>
@@ -47,13 +47,13 @@ public class CardInteractionNormal : MonoBehaviour
             transform.position = curScreenPoint;
 
             skeletonAnimation.loop = true;
-            skeletonAnimation.AnimationName = "card_selected_idle";
+            skeletonAnimation.AnimationName = ObjectManagerGPS.card_selected_idle;
 
         }
         else
         {
             skeletonAnimation.loop = false;
-            skeletonAnimation.AnimationName = "card_release";
+            skeletonAnimation.AnimationName = ObjectManagerGPS.card_release;
             curTarget = null;
             transform.position = originPos;
         }
@@ -65,7 +65,7 @@ public class CardInteractionNormal : MonoBehaviour
         if (gameObject.GetComponent<BoxCollider2D>().enabled)
         {
             skeletonAnimation.loop = false;
-            skeletonAnimation.AnimationName = "card_release";
+            skeletonAnimation.AnimationName = ObjectManagerGPS.card_release;
             // Order matters: the cell is marked occupied before match checking and respawning, so
             // both see the new card.
             if (curTarget != null)

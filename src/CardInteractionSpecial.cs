@@ -22,7 +22,7 @@ public class CardInteractionSpecial : MonoBehaviour
 
     private void OnMouseDown()
     {
-        skeletonAnimation.AnimationName = "card_selected";
+        skeletonAnimation.AnimationName = ObjectManagerGPS.card_selected;
        
         
     }
@@ -35,7 +35,7 @@ public class CardInteractionSpecial : MonoBehaviour
             curScreenPoint.z = -2f;
             transform.position = curScreenPoint;
                 skeletonAnimation.loop = true;
-            skeletonAnimation.AnimationName = "card_selected_idle";
+            skeletonAnimation.AnimationName = ObjectManagerGPS.card_selected_idle;
         }
     }
 
@@ -44,7 +44,7 @@ public class CardInteractionSpecial : MonoBehaviour
         if (gameObject.GetComponent<BoxCollider2D>().enabled)
         {
             skeletonAnimation.loop = false;
-            skeletonAnimation.AnimationName = "card_release";
+            skeletonAnimation.AnimationName = ObjectManagerGPS.card_release;
             if (curTarget != null)
             {
                 Transform point = curTarget;

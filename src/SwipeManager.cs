@@ -73,7 +73,7 @@ public class SwipeManager : MonoBehaviour {
 
 	private IEnumerator BattleToShop()
 	{
-		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName="battle-to-shop_swipe";
+		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName=ObjectManager.BattleToShop;
 		// The outgoing panel moves to the FB battle anchor while the incoming one moves to the
 		// centre battle anchor.
 		ObjectManager.Instance.BattlePanel.transform.DOMove (ObjectManager.Instance.FBBattleTransform.transform.position, AnimTime);
@@ -87,11 +87,11 @@ public class SwipeManager : MonoBehaviour {
 	}
 	private IEnumerator FBBattleToShop()
 	{
-		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName="FBbattle-to-battle_swipe";
+		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName=ObjectManager.FbBattleTOBattle;
 		ObjectManager.Instance.FBBattlePanel.transform.DOMove (ObjectManager.Instance.FBBattleTransform.transform.position, AnimTime);
 		// The second AnimationName assignment replaces the first in the same frame, so only
 		// battle-to-shop is set.
-		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName="battle-to-shop_swipe";
+		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName=ObjectManager.BattleToShop;
 		if(!ObjectManager.Instance.ShopPanel.activeInHierarchy)
 			ObjectManager.Instance.ShopPanel.SetActive (true);
 		ObjectManager.Instance.ShopPanel.transform.DOMove (ObjectManager.Instance.BattleTransform.transform.position, AnimTime);
@@ -101,7 +101,7 @@ public class SwipeManager : MonoBehaviour {
 	}	
 	private IEnumerator FBBattleToBattle()
 	{
-		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName="FBbattle-to-battle_swipe";
+		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName=ObjectManager.FbBattleTOBattle;
 		ObjectManager.Instance.FBBattlePanel.transform.DOMove (ObjectManager.Instance.FBBattleTransform.transform.position, AnimTime);
 		// The battle panel is placed at the shop anchor first so it slides in from that side.
 		ObjectManager.Instance.BattlePanel.transform.position = ObjectManager.Instance.ShopTransform.transform.position;
@@ -114,7 +114,7 @@ public class SwipeManager : MonoBehaviour {
 	}	
 	private IEnumerator ShopToBattle()
 	{		
-		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName="shop-to-battle_swipe";
+		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName=ObjectManager.ShopToBattle;
 		ObjectManager.Instance.ShopPanel.transform.DOMove (ObjectManager.Instance.ShopTransform.transform.position, AnimTime);
 		// The battle panel is placed at the FB battle anchor first so it slides in from that side.
 		ObjectManager.Instance.BattlePanel.transform.position = ObjectManager.Instance.FBBattleTransform.transform.position;
@@ -127,7 +127,7 @@ public class SwipeManager : MonoBehaviour {
 	}	
 	private IEnumerator BattleToFBBattle()
 	{
-		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName="battle-to-FBbattle_swipe";
+		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName=ObjectManager.BattleToFBBattle;
 		ObjectManager.Instance.BattlePanel.transform.DOMove (ObjectManager.Instance.ShopTransform.transform.position, AnimTime);
 		// Snapped to the FB battle anchor before being shown, so it slides in from there.
 		ObjectManager.Instance.FBBattlePanel.transform.position = ObjectManager.Instance.FBBattleTransform.transform.position;
@@ -140,10 +140,10 @@ public class SwipeManager : MonoBehaviour {
 	}	
 	private IEnumerator ShopToFBBattle()
 	{
-		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName="shop-to-battle_swipe";
+		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName=ObjectManager.ShopToBattle;
 		ObjectManager.Instance.ShopPanel.transform.DOMove (ObjectManager.Instance.ShopTransform.transform.position, AnimTime);
 		// Replaces the name set two lines up in the same frame.
-		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName="battle-to-FBbattle_swipe";
+		ObjectManager.Instance.SwipeButton.GetComponent<SkeletonAnimation> ().AnimationName=ObjectManager.BattleToFBBattle;
 		if(!ObjectManager.Instance.FBBattlePanel.activeInHierarchy)
 			ObjectManager.Instance.FBBattlePanel.SetActive (true);
 		ObjectManager.Instance.FBBattlePanel.transform.DOMove (ObjectManager.Instance.BattleTransform.transform.position, AnimTime);

@@ -62,12 +62,12 @@ public class UIManager : MonoBehaviour
             // to BattleScreen and sets the matching swipe-back animation name.
             if (SwipeManager.Instance.currentScreen == SwipeManager.UScreen.FBBattleScreen)
             {
-                SwipeManager.Instance.swipeAnimation.AnimationName = "FBbattle-to-battle_swipe";
+                SwipeManager.Instance.swipeAnimation.AnimationName = ObjectManager.FbBattleTOBattle;
                 SwipeManager.Instance.currentScreen = SwipeManager.UScreen.BattleScreen;
             }
             else if (SwipeManager.Instance.currentScreen == SwipeManager.UScreen.ShopScreen)
             {
-                SwipeManager.Instance.swipeAnimation.AnimationName = "shop-to-battle_swipe";
+                SwipeManager.Instance.swipeAnimation.AnimationName = ObjectManager.ShopToBattle;
                 SwipeManager.Instance.currentScreen = SwipeManager.UScreen.BattleScreen;
             }
 
