@@ -166,7 +166,7 @@ public class NetworkManager : PunBehaviour
 
     }
 
-    public void Rematch2()
+    public void RematchRequestAccepted()
     {
 
         Debug.Log("Rematch Method Called");

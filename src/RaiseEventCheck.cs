@@ -124,7 +124,7 @@ public class RaiseEventCheck : MonoBehaviour
         else if (eventCode == 12)
         {
             Debug.Log("eventcode 12 ");
-            NetworkManager.Instance.Rematch2();
+            NetworkManager.Instance.RematchRequestAccepted();
         }
     }
     public void RaiseTheEvent(string content, byte eventCode)
