@@ -95,7 +95,7 @@ public class NotificationManager : MonoBehaviour
 
         if (title == TitletoJoin)
         {
-            ServerResponse response = www.error == null ? ServerResponse.CreateFromJSOn(www.text) : null;
+            ServerResponse response = www.error == null ? ServerResponse.CreateFromJSON(www.text) : null;
             bool sent = response != null && response.Status == "Success";
             FBFriendsManager.Instance.HandleRequestStatus(toId, sent ? "Sent" : "Not Available", true);
         }

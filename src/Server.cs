@@ -23,7 +23,7 @@ class ServerResponse
     /// <summary>
     /// JsonUtility returns null for null or empty input and throws on malformed JSON.
     /// </summary>
-    public static ServerResponse CreateFromJSOn(string inputJson)
+    public static ServerResponse CreateFromJSON(string inputJson)
     {
         return JsonUtility.FromJson<ServerResponse>(inputJson);
     }
