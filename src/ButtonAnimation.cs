@@ -27,8 +27,8 @@ public class ButtonAnimation : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     }
     public void OnPointerDown(PointerEventData data)
     {
-        Vector3 curPosition = new Vector3(scaleX, scaleY, 1f);
-        b.gameObject.transform.DOScale(curPosition, animTime);
+        Vector3 pressedScale = new Vector3(scaleX, scaleY, 1f);
+        b.gameObject.transform.DOScale(pressedScale, animTime);
     }
 
     /// <summary>
